@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class Screenshot : MonoBehaviour
+{
+	public int _ScreenshotNo = 0;
+	
+	public int _SuperSize = 1;
+	
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+		if( Input.GetKeyDown(KeyCode.P) ){ 
+			// Every capture uses the same file name because _ScreenshotNo is never changed here;
+			// _SuperSize scales the resolution.
+			Application.CaptureScreenshot("Screenshot/ss"+_ScreenshotNo+".png", _SuperSize);
+		}
+	}
+}
