@@ -83,6 +83,7 @@ public class AiManager : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
+        _DifficultID = (Difficult)PLYENV.settingClass;
         // Read calls pull entries one after another, so the loop order below must match the file
         // layout: all special-shot entries (difficulty-major, shot-minor), then charge per
         // difficulty, then move per difficulty.

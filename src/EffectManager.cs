@@ -19,6 +19,7 @@ public class EffectManager : MonoBehaviour
 		Win,
 
 		Max,
+		MAX = Max,
 	};
 	public GameObject[] _PrefabPlayer;
 

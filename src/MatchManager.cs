@@ -326,9 +326,9 @@ public class MatchManager : MonoBehaviour
 
 		MissionManager		missionMgr = MonoBehaviourSingleton<MissionManager>.I;
 		if(missionMgr != null){
-			for( int i = 0; i < IDX_M_Unique.MAX; i++ ){
+			for( int i = 0; i < (int)IDX_M_Unique.MAX; i++ ){
 				if( missionMgr.IsEquip( i )){
-					switch( i ){
+					switch( (IDX_M_Unique)i ){
 						case IDX_M_Unique.FULL_POWER:			// 緑の範囲を広くする
 							_IsVeryGoodRange = true;
 						break;

@@ -42,5 +42,5 @@ internal class ParameterLoader {
 		return value;
 	}
 	public int GetParamNum(){ return _Header.prm_num; }
-	public int GetDataNum(int prm_no) { return _Header.dat_num[prm_no]; }
+	public int GetDataNum(int prm_no = 0) { return _Header.dat_num[prm_no]; }
 }

@@ -60,6 +60,7 @@ public class PlayerManager : MonoBehaviour {
         SLICE_S = SLICE | SLICE_L | SLICE_R,
         SPIN_S  = LOB,
         TOPSLICE_S  = DROP,
+        COURSE_LEFT = TARGET_L, COURSE_RIGHT = TARGET_R, BALL = CHARGE,    // AI用: 狙いと返球（CHARGE）
     };
 
     // Touch結果

@@ -94,6 +94,7 @@ public class TeamManager : MonoBehaviour
 		VeryGoodHit,	// ミラクルハットトリック（５打地点、後３打目続けて返す）
 	}
 	
+	public enum ID{ TEAM01, TEAM02 }
 	public int teamID = -1;
 
 	void Awake()

@@ -238,7 +238,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager> {
 	//! リザルト表示
 	public void ResultShow(PLYENV.Mode mode, bool isWin, int Round = 0, int maxCombo = 0, int maxRally = 0, int maxSpeed = 0){
 		// SEの再生
-		adsrcJingle = MonoBehaviourSingleton<SoundManager>.I.PlaySE(isWin ? SNDID.SE.JINGLE_VICTORY : SNDID.SE.JINGLE_LOSE);
+		adsrcJingle = MonoBehaviourSingleton<SoundManager>.I.PlaySE(isWin ? SNDID.SE.WIN : SNDID.SE.LOSE);
 		isJingle = true;
 
 		// ゲーム画面非表示

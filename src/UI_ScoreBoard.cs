@@ -66,6 +66,7 @@ public class UI_ScoreBoard : MonoBehaviour {
 			goSetScore[i].GetComponent<OneSet>().UpdateSprite(tmGame01,tmGame02);
 		}
 		
+		{	// 下のtmGame01/02はループ内とは別の変数
 		//セット確認
 		int	tmSet01 = team01.Set;
 		int	tmSet02 = team02.Set;
@@ -112,6 +113,7 @@ public class UI_ScoreBoard : MonoBehaviour {
 		spSet[0].MakePixelPerfect();
 		spSet[1].spriteName	= "num_set_big" + tmSet02.ToString("D1");
 		spSet[1].MakePixelPerfect();
+		}
 	
 	}
 }

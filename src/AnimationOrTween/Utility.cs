@@ -323,6 +323,7 @@ public enum IDX_M_Unique {
 	SMASH_SPECIAL	,
 	SPECIAL_SPECIAL	,
 	NONE_SPECIAL	,
+	FULL_POWER = 0, STRATEGIST, POTENTIAL, FIRST_STEP, HANDSOM, COLORFUL_TRAIL, SPEED_UP, WAITING, FLUTTERING, GATTSU, MAX,	// 報酬（bEquipFlagのビット）
 };
 public enum MissionType{
 	/// <summary>
@@ -415,6 +416,7 @@ public struct ResultParam
 	public	float	d_pl_02_pos_z;	// @@ 敗者 Z座標.
 }
 public static class SNDID{
+	public static class GRP{ public const int BGM = 0; };
 	public enum BGM{
 		NONE = 0,
 		COURT00,

@@ -1,0 +1,41 @@
+// Test helper: a run of the host's runner on a save file of its own, with what it printed.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Game : IDisposable
+{
+	public readonly string SavePath = Path.Combine(Path.GetTempPath(), "tennis-test-" + Guid.NewGuid().ToString("N") + ".txt");
+	readonly StringWriter output = new StringWriter();
+	public Runner Runner;
+
+	public Game(string scene = null, string save = null)
+	{
+		if (save != null) File.Copy(save, SavePath);
+		Start(scene);
+	}
+
+	public void Start(string scene = null)
+	{
+		Runner = new Runner(SavePath, output);
+		Runner.Start(scene);
+	}
+
+	// Runs the commands and returns what they printed.
+	public string Do(params string[] commands)
+	{
+		output.GetStringBuilder().Clear();
+		foreach (string command in commands) Runner.Do(command);
+		Assert.DoesNotContain("exception:", output.ToString());
+		return output.ToString();
+	}
+
+	public string Show() => Do("show");
+
+	public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+	public void Dispose() => File.Delete(SavePath);
+}
