@@ -127,8 +127,8 @@ public class Runner
 		if (t != null && t.enabled) t.value = t.group == 0 ? !t.value : true;
 	}
 
-	// Scene, then each active object that shows something (creation order; widgets with alpha 0 show nothing),
-	// GUI texts, playing clips.
+	// Scene, then each active object that shows something (creation order; widgets with alpha 0 show nothing; a tint
+	// other than white; playing particles and where), GUI texts, playing clips.
 	void Show()
 	{
 		output.WriteLine("scene: " + EngineHost.LoadedScene);
@@ -140,7 +140,12 @@ public class Runner
 			{
 				if (wd is UILabel l) output.WriteLine(path + " label: " + l.text.Replace("\n", "\\n"));
 				else if (wd is UISprite sp) output.WriteLine(path + " sprite: " + sp.spriteName);
+				Color c = wd.color;
+				if (c.r != 1 || c.g != 1 || c.b != 1 || c.a != 1)
+					output.WriteLine(path + " color: " + string.Join(" ", new[] { c.r, c.g, c.b, c.a }.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture))));
 			}
+			if (g.GetComponents<ParticleSystem>().Any(x => x.isPlaying))
+				output.WriteLine(path + " particles at: " + g.transform.position);
 			foreach (UIToggle t in g.GetComponents<UIToggle>().Where(x => x.enabled))
 				output.WriteLine(path + " toggle: " + (t.value ? "on" : "off"));
 		}

@@ -14,9 +14,8 @@ public class Screenshot : MonoBehaviour
 	void Update()
 	{
 		if( Input.GetKeyDown(KeyCode.P) ){ 
-			// Every capture uses the same file name because _ScreenshotNo is never changed here;
-			// _SuperSize scales the resolution.
-			Application.CaptureScreenshot("Screenshot/ss"+_ScreenshotNo+".png", _SuperSize);
+			// Each capture takes the next number; _SuperSize scales the resolution.
+			Application.CaptureScreenshot("Screenshot/ss"+(_ScreenshotNo++)+".png", _SuperSize);
 		}
 	}
 }

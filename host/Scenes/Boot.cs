@@ -9,6 +9,12 @@ static class BootScenes
 	public static void Boot()
 	{
 		Build.Add<AuthMain>("AuthMain");
+		Managers();
+	}
+
+	// The managers that live across scenes, on one object (the debug scenes make them too).
+	public static void Managers()
+	{
 		GameObject go = Build.Make("Manager");
 		go.AddComponent<SceneManager>();
 		go.AddComponent<FadeManager>();
