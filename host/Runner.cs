@@ -1,5 +1,5 @@
 // The runner: stands in for the engine's player. It resets the engine stand-in, builds scenes with the [Scene]
-// builders, and runs typed commands (wait, press, tap, swipe, key, gui, show, repeat, quit); the tests drive it too.
+// builders, and runs typed commands (wait, press, tap, swipe, key, gui, show, network, repeat, quit); the tests drive it too.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -80,6 +80,8 @@ public class Runner
 				if (!EngineHost.GuiShown.Contains(rest)) output.WriteLine("no gui button: " + rest);
 				break;
 			case "show": Show(); break;
+			case "network" when w.Length == 2 && (w[1] == "on" || w[1] == "off"):
+				EngineHost.Reachability = w[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; break;
 			case "repeat" when w.Length >= 3 && int.TryParse(w[1], out int n):
 				string inner = rest.Substring(w[1].Length).Trim();
 				for (int i = 0; i < n; i++) if (!Do(inner)) return false;
@@ -116,8 +118,8 @@ public class Runner
 		var live = EngineHost.Objects.Where(g => g.activeInHierarchy).ToList();
 		var hits = live.Where(g => g.name == name && (g.GetComponent<UIButton>() != null || g.GetComponent<UIToggle>() != null)).ToList();
 		if (hits.Count == 0) { output.WriteLine("no button: " + name); return; }
-		if (live.Any(g => g.name == "goBlocker")) { output.WriteLine("blocked: " + name); return; }
-		if (live.Any(g => g.name == "black")) hits = hits.Where(g => Under(g, "panel_Dialog")).ToList();
+		// The backdrop and the store's blocker let only the dialogs (panel depth 11, in front of both) through.
+		if (live.Any(g => g.name == "black" || g.name == "goBlocker")) hits = hits.Where(g => Under(g, "panel_Dialog")).ToList();
 		if (hits.Count == 0) { output.WriteLine("blocked: " + name); return; }
 		GameObject go = hits.LastOrDefault(g => g.GetComponent<UIButton>()?.isEnabled == true || g.GetComponent<UIToggle>()?.enabled == true);
 		if (go == null) { output.WriteLine("disabled: " + name); return; }

@@ -195,22 +195,21 @@ public class AiManager : MonoBehaviour
             }
         }
 
-        // Every serve category returns TOPSPIN; only the course flag differs between them.
         int tmp = val;
         val = val + param.slice_l + param.slice_c + param.slice_r;
         if (tmp <= randVal && randVal < val)
         {
             if (param.slice_l > 0 && (tmp <= randVal && randVal < (tmp + param.slice_l)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN | PlayerManager.CtrlFlg.COURSE_LEFT;
+                return PlayerManager.CtrlFlg.SLICE_S | PlayerManager.CtrlFlg.COURSE_LEFT;
             }
             else if (param.slice_c > 0 && ((tmp + param.slice_l) <= randVal && randVal < (tmp + param.slice_l + param.slice_c)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN;
+                return PlayerManager.CtrlFlg.SLICE_S;
             }
             else if (param.slice_r > 0 && ((tmp + param.slice_l + param.slice_c) <= randVal && randVal < (tmp + param.slice_l + param.slice_c + param.slice_r)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN | PlayerManager.CtrlFlg.COURSE_RIGHT;
+                return PlayerManager.CtrlFlg.SLICE_S | PlayerManager.CtrlFlg.COURSE_RIGHT;
             }
         }
 
@@ -220,15 +219,15 @@ public class AiManager : MonoBehaviour
         {
             if (param.spin_l > 0 && (tmp <= randVal && randVal < (tmp + param.spin_l)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN | PlayerManager.CtrlFlg.COURSE_LEFT;
+                return PlayerManager.CtrlFlg.SPIN_S | PlayerManager.CtrlFlg.COURSE_LEFT;
             }
             else if (param.spin_c > 0 && ((tmp + param.spin_l) <= randVal && randVal < (tmp + param.spin_l + param.spin_c)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN;
+                return PlayerManager.CtrlFlg.SPIN_S;
             }
             else if (param.spin_r > 0 && ((tmp + param.spin_l + param.spin_c) <= randVal && randVal < (tmp + param.spin_l + param.spin_c + param.spin_r)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN | PlayerManager.CtrlFlg.COURSE_RIGHT;
+                return PlayerManager.CtrlFlg.SPIN_S | PlayerManager.CtrlFlg.COURSE_RIGHT;
             }
         }
 
@@ -238,15 +237,15 @@ public class AiManager : MonoBehaviour
         {
             if (param.top_l > 0 && (tmp <= randVal && randVal < (tmp + param.top_l)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN | PlayerManager.CtrlFlg.COURSE_LEFT;
+                return PlayerManager.CtrlFlg.TOPSLICE_S | PlayerManager.CtrlFlg.COURSE_LEFT;
             }
             else if (param.top_c > 0 && ((tmp + param.top_l) <= randVal && randVal < (tmp + param.top_l + param.top_c)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN;
+                return PlayerManager.CtrlFlg.TOPSLICE_S;
             }
             else if (param.top_r > 0 && ((tmp + param.top_l + param.top_c) <= randVal && randVal < (tmp + param.top_l + param.top_c + param.top_r)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN | PlayerManager.CtrlFlg.COURSE_RIGHT;
+                return PlayerManager.CtrlFlg.TOPSLICE_S | PlayerManager.CtrlFlg.COURSE_RIGHT;
             }
         }
 

@@ -506,7 +506,7 @@ public class MatchManager : MonoBehaviour
 			int totalTBPoint = _Team01Mng.TBPoint + _Team02Mng.TBPoint;
 			// During a tie-break the ends change after every 6 points, that is at 6, 12 and 18. A
 			// total of 0 is left out, so the tie-break starts without a change.
-			if( totalTBPoint > 0 && totalTBPoint % 6 == 0 ){
+			if( totalTBPoint > 0 && totalTBPoint % 6 == 0 && (_Team01Mng.IsGetPoint || _Team02Mng.IsGetPoint) ){
 				CourtManager.Area tmp = _Team01Mng.CourtArea;
 				_Team01Mng.CourtArea = _Team02Mng.CourtArea;
 				_Team02Mng.CourtArea = tmp;
@@ -1274,6 +1274,8 @@ public class MatchManager : MonoBehaviour
 		if (player == null) {
 			return;
 		}
+		_Team01Mng.ServeFault = false;
+		_Team02Mng.ServeFault = false;
 		TeamManager team = GetTeam (player);
 		if (team == _Team01Mng) {
 			team = _Team02Mng;
@@ -1362,9 +1364,10 @@ public class MatchManager : MonoBehaviour
 	}
 
 	private	bool	CheckChangeCourt() {
-		// Ends change only right after a game was awarded (_IsIncGame) and when the game total is
-		// odd, for example at 1, 3 and 5 games.
-		return (_IsIncGame && ((_Team01Mng.GetGame () + _Team02Mng.GetGame ()) % 2 == 1));
+		// Ends change only right after a game was awarded (_IsIncGame) and when the game total of
+		// its set is odd, for example at 1, 3 and 5 games (0-0: the set just ended, so the last one).
+		int set = _Team01Mng.NowSet - ((_Team01Mng.GetGame () + _Team02Mng.GetGame () == 0) ? 1 : 0);
+		return (_IsIncGame && ((_Team01Mng.GetGame (set) + _Team02Mng.GetGame (set)) % 2 == 1));
 	}
 	
 	private	bool	CheckTieBreakStart() {

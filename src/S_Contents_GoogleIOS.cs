@@ -279,7 +279,7 @@ public class S_Contents_GoogleIOS : MonoBehaviour
 				Debug.Log("Start: i="+i+",GetPurchaseCount="+Unibiller.GetPurchaseCount(items[i]));
 			}
 		}
-		Debug.Log("★S_Contents_GoogleIOS.Start: items.Length="+items.Length);
+		Debug.Log("★S_Contents_GoogleIOS.Start: items.Length="+(items==null ? 0 : items.Length));
 	}
 	/*
 	 * ネットワーク可かどうか
@@ -408,6 +408,7 @@ public class S_Contents_GoogleIOS : MonoBehaviour
 				}
 				else
 				{
+					state=STATE.WAIT_DIALOG_BUY;
 					MonoBehaviourSingleton<DialogManager>.I.DialogShow(Dialog_ID.FALED_BUY,string.Empty);
 				}
 			}

@@ -37,7 +37,7 @@ public class UI_ScoreBoard : MonoBehaviour {
 		TeamManager	team01 = mgrMatch._Team01.GetComponent<TeamManager>();
 		TeamManager	team02 = mgrMatch._Team02.GetComponent<TeamManager>();
 		
-		int	NowSet = team01.Set + team02.Set;
+		int	NowSet = Mathf.Min( team01.Set + team02.Set, goSetScore.Length - 1 );
 		int	StockGame = 0;
 		for( int i=0; i < PLYENV.noSet; i++ ){
 			int tmGame01 = team01.GetGame(i);

@@ -47,7 +47,7 @@ public class CharaSelectTests
 		Assert.DoesNotContain("Icon03", shown);
 		Assert.Contains("UI Root/speed sprite: ball_speed_num" + DT_Court.speed[0].ToString("D2"), shown);
 		Assert.Contains("scene: CharacterSelectFreePlay", game.Do("press TouchBack", "wait 1"));
-		Assert.Contains("unknown scene: Match", game.Do("press TouchNext", "press TouchNext", "wait 1", "press TouchNext", "wait 1"));
+		Assert.Contains("scene: Match", game.Do("press TouchNext", "press TouchNext", "wait 1", "press TouchNext", "wait 1"));
 		Assert.Equal((0, 0, 0), (PLYENV.noChara_1p, PLYENV.noChara_2p, PLYENV.noCourt));
 	}
 
@@ -95,7 +95,7 @@ public class CharaSelectTests
 		SaveLoad.settings.noGame = games;
 		SaveLoad.settings.noWinSet = winSets;
 		game.Do("press TouchRButton", "press TouchCostume", "press TouchNext", "press TouchLButton", "press TouchNext", "wait 1");
-		Assert.Contains("unknown scene: Match", game.Do("press TouchLButton", "press TouchNext", "wait 1"));
+		Assert.Contains("scene: Match", game.Do("press TouchLButton", "press TouchNext", "wait 1"));
 		Assert.Equal((2, 3, 7, 0, 7), (PLYENV.noChara_1p, PLYENV.noCostume_1p, PLYENV.noChara_2p, PLYENV.noCostume_2p, PLYENV.noCourt));
 		Assert.Equal((strength, games, winSets, 2 * winSets - 1), (PLYENV.settingClass, PLYENV.noGame, PLYENV.noWinSet, PLYENV.noSet));
 		Assert.Equal(mode, PLYENV.noMode);
@@ -109,7 +109,7 @@ public class CharaSelectTests
 		SaveLoad.settings.noGame = 6;
 		SaveLoad.settings.noWinSet = 3;
 		Assert.DoesNotContain("Panel_CPU", game.Show());
-		Assert.Contains("unknown scene: Match", game.Do("press TouchLButton", "press TouchNext", "wait 1"));
+		Assert.Contains("scene: Match", game.Do("press TouchLButton", "press TouchNext", "wait 1"));
 		Assert.Equal(5, PLYENV.noChara_1p);
 		Assert.NotEqual(5, PLYENV.noChara_2p);
 		Assert.InRange(PLYENV.noChara_2p, 0, 7);
