@@ -150,6 +150,8 @@ public class Runner
 				output.WriteLine(path + " particles at: " + g.transform.position);
 			foreach (UIToggle t in g.GetComponents<UIToggle>().Where(x => x.enabled))
 				output.WriteLine(path + " toggle: " + (t.value ? "on" : "off"));
+			foreach (UISlider s in g.GetComponents<UISlider>().Where(x => x.enabled))
+				output.WriteLine(path + " slider: " + s.value.ToString("0.##", CultureInfo.InvariantCulture));
 		}
 		foreach (string s in EngineHost.GuiShown) output.WriteLine("gui: " + s);
 		foreach (GameObject g in EngineHost.Objects.Where(o => o.activeInHierarchy))

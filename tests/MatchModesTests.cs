@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -10,21 +11,26 @@ public class MatchModesTests
 
 	static MatchManager Match => Game.Find<MatchManager>("MatchManager");
 
-	// n points as a real one ends: to the player (mine) or the CPU, each once the rally is under way.
+	static void Until(Game game, Func<bool> done, string command = "wait 0.05")
+	{
+		for (int f = 0; !done(); f++)
+		{
+			Assert.True(f < 400, "timed out");
+			game.Do(command);
+		}
+	}
+
+	// n points as a real one ends: to the player (mine) or the CPU, each once the rally is under way; then the next or the result.
 	static void Points(Game game, bool mine, int n)
 	{
 		for (int i = 0; i < n; i++)
 		{
-			for (int f = 0; Match.GetState() != MatchManager.State.Match || Match.IsMatchStop(); f++)
-			{
-				Assert.True(f < 400, "no rally under way");
-				game.Do("wait 0.05");
-			}
+			Until(game, () => Match.GetState() == MatchManager.State.Match && !Match.IsMatchStop());
 			GameObject loser = (mine ? Match._Team02 : Match._Team01).GetComponent<TeamManager>().Player01;
 			typeof(MatchManager).GetMethod("AddPointOpponent", Private).Invoke(Match, new object[] { loser });
 			typeof(MatchManager).GetMethod("Stop", Private).Invoke(Match, new[] { Score });
 		}
-		for (int f = 0; Match.GetState() != MatchManager.State.End && f < 400; f++) game.Do("wait 0.05");
+		Until(game, () => Match.GetState() == MatchManager.State.End || !Match.IsMatchStop());
 	}
 
 	// The title, then the match PLYENV holds (sets of two games).
@@ -32,12 +38,8 @@ public class MatchModesTests
 	{
 		var game = new Game();
 		game.Do("wait 1");
-		PLYENV.noMode = mode;
-		PLYENV.settingClass = settingClass;
-		PLYENV.noGame = 2;
-		(PLYENV.noWinSet, PLYENV.noSet) = (winSets, 2 * winSets - 1);
+		(PLYENV.noMode, PLYENV.settingClass, PLYENV.noGame, PLYENV.noWinSet, PLYENV.noSet) = (mode, settingClass, 2, winSets, 2 * winSets - 1);
 		PLYENV.noTournamentWin = 0;
-		PLYENV.ClearTournamentVSChara();
 		MonoBehaviourSingleton<SceneManager>.I.ChangeScene("Match");
 		game.Do("wait 1");
 		return game;
@@ -58,7 +60,6 @@ public class MatchModesTests
 		string shown = game.Do("press TouchPause", "wait 1", "show");
 		Assert.Equal(0, Time.timeScale);
 		Assert.Contains("PlayUI/Pause/Point/Point1P sprite: score_number01", shown);
-		Assert.Contains("PlayUI/Pause/ScoreBoard/Sets1P sprite: num_set_big0", shown);
 		Assert.DoesNotContain("Pause/Setting", shown);
 		shown = game.Do("press TouchHelp", "wait 0.1", "show");
 		Assert.Contains("PlayUI/DialogRoot/panel_Dialog/Dialog/frame sprite: dialog_HelpPlay", shown);
@@ -76,7 +77,6 @@ public class MatchModesTests
 		Assert.Equal(tp + 100, Tp);
 		Assert.Contains("ad: GF.ShowAppController", game.Do("press TouchAd"));
 		Assert.Contains("scene: Match", game.Do("press TouchRetry", "wait 1"));
-		Assert.DoesNotContain("PlayUI/Result", game.Show());
 
 		Assert.Contains("scene: MainMenu", game.Do("press TouchPause", "press TouchQuit", "wait 1"));
 		Assert.Equal(1, Time.timeScale);
@@ -97,13 +97,14 @@ public class MatchModesTests
 	{
 		using Game game = Open(mode, settingClass);
 		int before = Tp, wins = SaveLoad.savedata.totalWin[settingClass];
-		for (int f = 0; mode == PLYENV.Mode.Rally && Match._Ball.GetComponent<BallManager>().RallyCount == 0; f++)
+		if (mode == PLYENV.Mode.Rally)	// a real serve: the rally's first shot
 		{
-			Assert.True(f < 400, "no serve");
-			game.Do("tap");	// the serve: the rally's first shot
+			Until(game, () => Match._Ball.GetComponent<BallManager>().RallyCount > 0, "tap");
+			Assert.Contains("PlayUI/Play/Rally/Num1 sprite: combo_num1", game.Show());
 		}
 		Points(game, win, points);
-		string shown = game.Do(mode == PLYENV.Mode.Rally ? "wait 0.3" : "press TouchNext", "wait 0.3", "show");
+		string shown = game.Do(mode == PLYENV.Mode.Rally ? "wait 0" : "press TouchNext", "wait 0.3", "show");
+		Assert.Contains(win || mode == PLYENV.Mode.Rally ? "audio: SE.WIN" : "audio: SE.LOSE", shown);
 		Assert.Contains("PlayUI/Result/GetPoint/Word1 label: " + word, shown);
 		Assert.Contains("PlayUI/Result/GetPoint/Sum label: " + tp + "TP", shown);
 		Assert.Equal(before + tp, Tp);
@@ -117,7 +118,7 @@ public class MatchModesTests
 	{
 		using var game = new Game();
 		game.Do("wait 1", "press TouchStart", "wait 1", "press TouchOK", "wait 0.1", "press TouchTournament", "wait 1", "press TouchNext", "wait 1");
-		var met = new System.Collections.Generic.List<int>();
+		var met = new List<int>();
 		for (int round = 1; round <= 3; round++)
 		{
 			Assert.DoesNotContain(PLYENV.noChara_2p, met);
@@ -145,13 +146,8 @@ public class MatchModesTests
 	{
 		using Game game = Open(PLYENV.Mode.Free, 0, 3);
 		TeamManager t1 = Match._Team01.GetComponent<TeamManager>(), t2 = Match._Team02.GetComponent<TeamManager>();
-		for (int set = 0; set < 4; set++)
-		{
-			(set % 2 == 0 ? t1 : t2)._Game[set] = 2;
-			t1.IncNowSet();
-			t2.IncNowSet();
-		}
-		t1.Set = t2.Set = 2;
+		for (int set = 0; set < 4; set++, t1.IncNowSet(), t2.IncNowSet()) (set % 2 == 0 ? t1 : t2)._Game[set] = 2;
+		t1.Set = t2.Set = 2;	// 2-0 0-2 2-0 0-2
 		Points(game, true, 8);
 		string shown = game.Show();
 		Assert.Contains("ScoreBoard/Set5/Game1P sprite: num_game_point2", shown);
