@@ -4,18 +4,28 @@ using UnityEngine;
 
 static class MatchScene
 {
-	// MTN_00_ clips of every character's model: name, seconds, loops.
-	static readonly (string, float, bool)[] Motions = {
-		("SERVE_IDOL", 1f, true), ("SERVE_MOVE", 1f, true), ("SERVE_TOSS", 2f, false), ("SERVE_SHOT", 0.6f, false),
-		("STAND_IDOL", 1f, true), ("STAND_MOVE", 1f, true), ("FORE_SHOT", 0.6f, false), ("BACK_SHOT", 0.6f, false),
-		("SMASH_CHARGE", 1f, true), ("SMASH_SHOT", 0.6f, false), ("DIVE_FRONT", 1f, false), ("WIN00", 2f, false),
-		("LOSE00", 2f, false) };
+	// MTN_00_ clips of every character's model: name, seconds, wrap (the win and lose poses hold at their end).
+	static readonly (string, float, WrapMode)[] Motions = {
+		("SERVE_IDOL", 1f, WrapMode.Loop), ("SERVE_MOVE", 1f, WrapMode.Loop), ("SERVE_TOSS", 2f, WrapMode.Once),
+		("SERVE_SHOT", 0.6f, WrapMode.Once), ("STAND_IDOL", 1f, WrapMode.Loop), ("STAND_MOVE", 1f, WrapMode.Loop),
+		("FORE_SHOT", 0.6f, WrapMode.Once), ("BACK_SHOT", 0.6f, WrapMode.Once), ("SMASH_CHARGE", 1f, WrapMode.Loop),
+		("SMASH_SHOT", 0.6f, WrapMode.Once), ("DIVE_FRONT", 1f, WrapMode.Once), ("WIN00", 2f, WrapMode.ClampForever),
+		("LOSE00", 2f, WrapMode.ClampForever) };
 
 	[Scene("Match")]
 	public static void Match()
 	{
 		GameObject team01 = Build.Make("Team01");	// awakes first: MatchManager.Awake reads its player
 		MatchManager match = Build.Add<MatchManager>("MatchManager");
+		// Inspector values: the speed of Quick mode and of the reward SPEED_UP, the reward bonuses (GATTSU, FLUTTERING
+		// below the 2x at which the ball stops seeing the net, HANDSOM, POTENTIAL), and how often and how far the CPU
+		// of each class (Rookie, Celeb, Master) is slowed after a swing.
+		match._GameSpeedQuick = 1.2f;
+		match._CharaScale = 1.3f;
+		match._BallScale = 1.5f;
+		match._VSGaugeBonus = match._SPGaugeBonus = 1.5f;
+		match._DifficultMoveRate = new Vector3(0.6f, 0.8f, 0.9f);
+		match._DifficultMoveProb = new Vector3(0.5f, 0.3f, 0.1f);
 		Team(team01, match, 0);
 		Team(Build.Make("Team02"), match, 1);
 
@@ -47,13 +57,12 @@ static class MatchScene
 		match._PrefabPlayer = match._PrefabPlayerCostume01 = match._PrefabPlayerCostume02 =
 			match._PrefabPlayerCostume03 = match._PrefabPlayerCostume04 = players;
 
-		// The court model with the net: a trigger at z = 0, as high as the net and deep enough that a fast ball
-		// can't pass it between two frames.
+		// The court model with the net: a trigger at z = 0 as high and wide as the net.
 		GameObject model = Build.Prefab("CourtModel");
 		BoxCollider net = Build.Make("Net", model.transform).AddComponent<BoxCollider>();
 		net.isTrigger = true;
 		net.center = new Vector3(0, 0.46f, 0);
-		net.size = new Vector3(12.8f, 0.92f, 0.8f);
+		net.size = new Vector3(12.8f, 0.92f, 0.1f);
 		match._PrefabCourt = new GameObject[10];
 		for (int i = 0; i < 10; i++)
 		{
@@ -103,7 +112,8 @@ static class MatchScene
 		return aura;
 	}
 
-	// A character: PlayerManager with its AiManager, the model's motions, and the hand that holds the ball.
+	// A character: PlayerManager with its AiManager, the model's motions, and the hand that holds the ball (raised, where
+	// the toss lets it go: a serve is never hit from below that).
 	static GameObject Player(int chara)
 	{
 		GameObject go = Build.Prefab("Player" + chara.ToString("D2"));
@@ -114,10 +124,10 @@ static class MatchScene
 		player._Model = Build.Make("Model", go.transform);
 		Animation anim = player._Model.AddComponent<Animation>();
 		anim.playAutomatically = false;
-		foreach ((string name, float length, bool loop) in Motions)
-			anim.AddClip("MTN_00_" + name, length, loop ? WrapMode.Loop : WrapMode.Once);
+		foreach ((string name, float length, WrapMode wrap) in Motions)
+			anim.AddClip("MTN_00_" + name, length, wrap);
 		player._BallNode = Build.Make("BallNode", go.transform);
-		player._BallNode.transform.localPosition = new Vector3(0.3f, 1.0f, 0.3f);
+		player._BallNode.transform.localPosition = new Vector3(0.3f, 2.0f, 0.3f);
 		return go;
 	}
 }

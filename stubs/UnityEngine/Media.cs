@@ -157,8 +157,17 @@ namespace UnityEngine
 			var on = live.Where(c => c.enabled && !c.dead).ToList();
 			var now = new HashSet<(Collider, Collider)>();
 			foreach (SphereCollider s in on.OfType<SphereCollider>().Where(c => !c.isTrigger))
+			{
+				// Checked on the frame before too: tested along the way it moved since (as a Rigidbody with continuous
+				// collision detection), so a fast ball can't pass a thin trigger between two frames.
+				Vector3 at = s.transform.TransformPoint(s.center), from = s.lastFrame == EngineHost.frame - 1 ? s.lastCentre : at;
+				float r = s.WorldRadius;
+				int n = 1 + (int)(Vector3.Distance(from, at) / Mathf.Max(r, 0.01f));
+				(s.lastCentre, s.lastFrame) = (at, EngineHost.frame);
 				foreach (Collider t in on.Where(c => c.isTrigger && c.gameObject != s.gameObject))
-					if (t.Overlaps(s.transform.TransformPoint(s.center), s.WorldRadius)) now.Add((s, t));
+					for (int k = 1; k <= n; k++)
+						if (t.Overlaps(Vector3.Lerp(from, at, (float)k / n), r)) { now.Add((s, t)); break; }
+			}
 			foreach (var p in now.Where(p => !touching.Contains(p)).ToList()) Tell(p, EngineHost.Msg.OnTriggerEnter);
 			foreach (var p in touching.Where(p => !now.Contains(p)).ToList())
 				if (on.Contains(p.Item1) && on.Contains(p.Item2)) Tell(p, EngineHost.Msg.OnTriggerExit);
@@ -175,6 +184,8 @@ namespace UnityEngine
 	{
 		public float radius = 0.5f;
 		public Vector3 center;
+		[NonSerialized] internal Vector3 lastCentre;
+		[NonSerialized] internal long lastFrame = -2;
 		internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
 		internal override bool Overlaps(Vector3 c, float r) => Vector3.Distance(transform.TransformPoint(center), c) <= r + WorldRadius;
 	}
