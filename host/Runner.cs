@@ -150,6 +150,8 @@ public class Runner
 				output.WriteLine(path + " particles at: " + g.transform.position);
 			foreach (UIToggle t in g.GetComponents<UIToggle>().Where(x => x.enabled))
 				output.WriteLine(path + " toggle: " + (t.value ? "on" : "off"));
+			foreach (UIButton b in g.GetComponents<UIButton>().Where(x => x.enabled))
+				output.WriteLine(path + " button" + (b.isEnabled ? "" : " (disabled)"));
 			foreach (UISlider s in g.GetComponents<UISlider>().Where(x => x.enabled))
 				output.WriteLine(path + " slider: " + s.value.ToString("0.##", CultureInfo.InvariantCulture));
 		}
