@@ -41,6 +41,13 @@ public static class Build
 		return t;
 	}
 
+	public static UISprite Sprite(string name, Transform parent, string spriteName = "")
+	{
+		UISprite s = Add<UISprite>(name, parent);
+		s.spriteName = spriteName;
+		return s;
+	}
+
 	public static AudioClip Clip(string name, float length) => new AudioClip(name, length);
 
 	// A template root: out of the scene (no Awake, Update or Find) until Instantiate clones it.

@@ -64,12 +64,13 @@ public class Runner
 		switch (cmd)
 		{
 			case "quit": return false;
-			case "wait" when w.Length == 2 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float s):
+			case "wait" when w.Length == 2 && TryF(w[1], out float s):
 				Frames((int)Math.Round(s * 60)); break;
 			case "press" when rest.Length > 0: Guard(() => Press(rest)); break;
-			case "tap" when w.Length == 1 || w.Length == 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _) && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out _):
-				EngineHost.Tap(w.Length == 1 ? Centre : new Vector2(F(w[1]), F(w[2]))); Frames(2); break;
-			case "swipe" when w.Length == 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx) && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy):
+			case "tap" when w.Length == 1: EngineHost.Tap(Centre); Frames(2); break;
+			case "tap" when w.Length == 3 && TryF(w[1], out float x) && TryF(w[2], out float y):
+				EngineHost.Tap(new Vector2(x, y)); Frames(2); break;
+			case "swipe" when w.Length == 3 && TryF(w[1], out float dx) && TryF(w[2], out float dy):
 				EngineHost.Swipe(Centre, new Vector2(dx, dy)); Frames(3); break;
 			case "key" when w.Length == 2:
 				if (Enum.TryParse(w[1], true, out KeyCode k) && !int.TryParse(w[1], out _)) { EngineHost.Key(k); Frames(1); }
@@ -93,7 +94,7 @@ public class Runner
 	}
 
 	static Vector2 Centre => new Vector2(Screen.width / 2f, Screen.height / 2f);
-	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+	static bool TryF(string s, out float v) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
 
 	void Frames(int n)
 	{

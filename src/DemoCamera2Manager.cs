@@ -51,17 +51,13 @@ public class DemoCamera2Manager : MonoBehaviour
 
 	// 経過時間のキー間を補間して、注視点・距離・回転・画角からカメラを置く
 	private void Apply() {
-		int i = 0;
-		float t = _Time - _Seq[0].time;
-		while (i + 1 < _Seq.Length && t > _Seq[i + 1].time) {
-			t -= _Seq[++i].time;
-		}
-		if (i + 1 >= _Seq.Length && t >= 0.0f) {
+		int ia, ib;
+		float rate;
+		if (DemoCameraManager.FindKey(_Time, _Seq.Length, k => _Seq[k].time, out ia, out ib, out rate)) {
 			_IsEnd = true;
 		}
-		EventCamera2Seq a = _Seq[i];
-		EventCamera2Seq b = _Seq[Mathf.Min(i + 1, _Seq.Length - 1)];
-		float rate = (b.time > 0.0f) ? Mathf.Clamp01(t / b.time) : 0.0f;
+		EventCamera2Seq a = _Seq[ia];
+		EventCamera2Seq b = _Seq[ib];
 		Vector3 tar = Vector3.Lerp(new Vector3(a.tar_x, a.tar_y, a.tar_z), new Vector3(b.tar_x, b.tar_y, b.tar_z), rate);
 		Quaternion rot = _Rot * Quaternion.Slerp(Quaternion.Euler(a.rot_x, a.rot_y, a.rot_z), Quaternion.Euler(b.rot_x, b.rot_y, b.rot_z), rate);
 		transform.rotation = rot;

@@ -38,20 +38,29 @@ public class DemoCameraManager : MonoBehaviour
 		Apply();
 	}
 
+	// 経過時間 time のキー間（a→b、割合 rate）を探す。最後のキーを過ぎたら true
+	public static bool FindKey(float time, int num, System.Func<int, float> keyTime, out int a, out int b, out float rate) {
+		int i = 0;
+		float t = time - keyTime(0);
+		while (i + 1 < num && t > keyTime(i + 1)) {
+			t -= keyTime(++i);
+		}
+		a = i;
+		b = Mathf.Min(i + 1, num - 1);
+		rate = (keyTime(b) > 0.0f) ? Mathf.Clamp01(t / keyTime(b)) : 0.0f;
+		return i + 1 >= num && t >= 0.0f;
+	}
+
 	// 経過時間のキー間を補間して、位置・回転・画角を設定する
 	private void Apply() {
-		int i = 0;
-		float t = _Time - _Seq[0].time;
-		while (i + 1 < _Seq.Length && t > _Seq[i + 1].time) {
-			t -= _Seq[++i].time;
-		}
-		if (i + 1 >= _Seq.Length && t >= 0.0f) {
+		int ia, ib;
+		float rate;
+		if (FindKey(_Time, _Seq.Length, k => _Seq[k].time, out ia, out ib, out rate)) {
 			_IsPlay = false;
 			_IsEnd = true;
 		}
-		EventCameraSeq a = _Seq[i];
-		EventCameraSeq b = _Seq[Mathf.Min(i + 1, _Seq.Length - 1)];
-		float rate = (b.time > 0.0f) ? Mathf.Clamp01(t / b.time) : 0.0f;
+		EventCameraSeq a = _Seq[ia];
+		EventCameraSeq b = _Seq[ib];
 		Quaternion turn = Quaternion.Euler(0.0f, _IsInv ? 180.0f : 0.0f, 0.0f);
 		transform.position = turn * Vector3.Lerp(new Vector3(a.pos_x, a.pos_y, a.pos_z), new Vector3(b.pos_x, b.pos_y, b.pos_z), rate);
 		transform.rotation = turn * Quaternion.Slerp(Quaternion.Euler(a.rot_x, a.rot_y, a.rot_z), Quaternion.Euler(b.rot_x, b.rot_y, b.rot_z), rate);

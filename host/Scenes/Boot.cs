@@ -46,7 +46,7 @@ static class BootScenes
 	public static void Title()
 	{
 		S_Title title = Build.Add<S_Title>("UI Root");
-		Build.Add<UISprite>("logo", title.transform).spriteName = "title_logo";
+		Build.Sprite("logo", title.transform, "title_logo");
 		Build.Button("TouchStart", title, title.transform);
 		Build.Button("TouchQuick", title, title.transform);
 		Build.Button("TouchSousa", title, title.transform);

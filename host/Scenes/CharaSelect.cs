@@ -13,10 +13,10 @@ static class CharaSelectScenes
 	{
 		S_CharaSelect s = Build.Add<S_CharaSelect>("UI Root");
 		Transform t = s.transform;
-		s.spWindow = Sprite("window", t, "frame_player");
-		s.spNowSelect = Sprite("nowSelect", t, "select_player");
-		s.spCursor = Sprite("cursor", t, "choice_cursor_player");
-		s.spName = Sprite("name", t, "");
+		s.spWindow = Build.Sprite("window", t, "frame_player");
+		s.spNowSelect = Build.Sprite("nowSelect", t, "select_player");
+		s.spCursor = Build.Sprite("cursor", t, "choice_cursor_player");
+		s.spName = Build.Sprite("name", t);
 		GameObject icon = Icon<CharactorIcon>(out UISprite sp);
 		icon.GetComponent<CharactorIcon>().spIcon = sp;
 		s.springPanel = Strip("Panel", t, icon, out s.objCharaIcon);
@@ -36,7 +36,7 @@ static class CharaSelectScenes
 		for (int i = 0; i < 4; i++)
 		{
 			StatusGauge g = s.gaugeStatus[i] = Build.Add<StatusGauge>(names[i], t);
-			for (int b = 0; b < 5; b++) g.goGauge[b] = Sprite("bar" + b, g.transform, "gauge_on").gameObject;
+			for (int b = 0; b < 5; b++) g.goGauge[b] = Build.Sprite("bar" + b, g.transform, "gauge_on").gameObject;
 		}
 	}
 
@@ -53,16 +53,9 @@ static class CharaSelectScenes
 		Build.Button("TouchNext", s, t);
 		Build.Button("TouchBack", s, t);
 		s.modelCourt = Models("Court", t, "Court", 10);
-		s.spCourtName = Sprite("name", t, "");
-		s.spCourtSpeed = Sprite("speed", t, "");
-		s.spCourtBound = Sprite("bound", t, "");
-	}
-
-	static UISprite Sprite(string name, Transform parent, string sprite)
-	{
-		UISprite sp = Build.Add<UISprite>(name, parent);
-		sp.spriteName = sprite;
-		return sp;
+		s.spCourtName = Build.Sprite("name", t);
+		s.spCourtSpeed = Build.Sprite("speed", t);
+		s.spCourtBound = Build.Sprite("bound", t);
 	}
 
 	// The icon template: a sprite the icon script names after its number.

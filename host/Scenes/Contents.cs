@@ -24,9 +24,7 @@ static class ContentsScene
 		Build.Button("TouchRestore", s, t);
 		Build.Button("TouchRecommend", s, t);
 		Build.Button("TouchBack", s, t);
-		UISprite blocker = Build.Add<UISprite>("goBlocker", t);
-		blocker.spriteName = "blocker";
-		s.goBlocker = blocker.gameObject;
+		s.goBlocker = Build.Sprite("goBlocker", t, "blocker").gameObject;
 		s.goBlocker.SetActive(false);
 	}
 }

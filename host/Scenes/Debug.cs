@@ -34,8 +34,7 @@ static class DebugScenes
 		contents.labelTP = Build.Add<UILabel>("TP", root);
 		Build.Button("TouchBack", contents, root);
 		Build.Add<SpriteFlicker>("Flicker", root).gameObject.AddComponent<UITexture>();
-		UISprite frame = Build.Add<UISprite>("Frame", root);
-		frame.spriteName = "frame";
+		UISprite frame = Build.Sprite("Frame", root, "frame");
 		frame.color = new Color(1f, 0.5f, 0f);
 		Build.Add<SynchroColor>("Icon", frame.transform).gameObject.AddComponent<UISprite>().spriteName = "icon";
 	}

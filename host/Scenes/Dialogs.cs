@@ -7,7 +7,7 @@ static class Dialogs
 	{
 		manager.prfDialogRoot = Build.Prefab("DialogRoot");
 		manager.prfBlack = Build.Prefab("black");
-		Build.Add<UISprite>("sprite", manager.prfBlack.transform).spriteName = "black";
+		Build.Sprite("sprite", manager.prfBlack.transform, "black");
 		manager.prfDialog = new GameObject[] {
 			Dialog("Notice", "TouchOK"),
 			Dialog("Help", "TouchClose"),
@@ -23,7 +23,7 @@ static class Dialogs
 	static GameObject Dialog(string name, params string[] buttons)
 	{
 		GameObject go = Build.Prefab(name);
-		Build.Add<UISprite>("frame", go.transform).spriteName = "dialog_" + name;
+		Build.Sprite("frame", go.transform, "dialog_" + name);
 		Dialog01 dialog = go.AddComponent<Dialog01>();
 		dialog.label = Build.Add<UILabel>("label", go.transform);
 		foreach (string button in buttons)

@@ -17,8 +17,7 @@ static class KadaiScene
 		kadai.labelClear = Build.Add<UILabel>("labelClear", t);
 		UIButton next = Build.Button("touchNext", kadai, t);
 		kadai.spNextButton = next.gameObject.AddComponent<UISprite>();
-		kadai.spNew = Build.Add<UISprite>("New", next.transform);
-		kadai.spNew.spriteName = "icon_new";
+		kadai.spNew = Build.Sprite("New", next.transform, "icon_new");
 		Build.Button("TouchBack", kadai, t);
 	}
 
@@ -39,9 +38,7 @@ static class KadaiScene
 		Transform t = go.transform;
 		T row = go.AddComponent<T>();
 		UILabel no = Build.Add<UILabel>("No", t), title = Build.Add<UILabel>("Title", t), condition = Build.Add<UILabel>("Condition", t);
-		UISprite frame = Build.Add<UISprite>("Frame", t), isNew = Build.Add<UISprite>("New", t);
-		frame.spriteName = "flame_off";
-		isNew.spriteName = "icon_new";
+		UISprite frame = Build.Sprite("Frame", t, "flame_off"), isNew = Build.Sprite("New", t, "icon_new");
 		if (row is Task task)
 		{
 			(task.labelNo, task.labelTitle, task.labelCondition, task.spFlame, task.spNew) = (no, title, condition, frame, isNew);

@@ -20,8 +20,7 @@ static class MainMenuScene
 	// Hidden until S_MainMenu.Update shows it from the save's flags.
 	static UISprite Badge(string name, Transform parent)
 	{
-		UISprite s = Build.Add<UISprite>(name, parent);
-		s.spriteName = "icon_new";
+		UISprite s = Build.Sprite(name, parent, "icon_new");
 		s.gameObject.SetActive(false);
 		return s;
 	}

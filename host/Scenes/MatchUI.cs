@@ -23,30 +23,23 @@ static class MatchUI
 		ui.goPowerGauge = gauge.gameObject;
 		UI_LeadGauge lead = B.Add<UI_LeadGauge>("LeadGauge", play);
 		lead.uiSlider = B.Add<UISlider>("Slider", lead.transform);
-		lead.sp1P = Sprite("Gold1P", lead.transform, "lead_gold");
-		lead.sp2P = Sprite("Gold2P", lead.transform, "lead_gold");
+		lead.sp1P = B.Sprite("Gold1P", lead.transform, "lead_gold");
+		lead.sp2P = B.Sprite("Gold2P", lead.transform, "lead_gold");
 		ui.goLeadGauge = lead.gameObject;
 		ui.goFlameEtc = B.Make("FlameEtc", play);
 		Transform etc = ui.goFlameEtc.transform;
-		ui.icon1p = Sprite("Icon1P", etc);
-		ui.icon2p = Sprite("Icon2P", etc);
-		ui.special1p = Sprite("Special1P", etc, "skill_num0");
-		ui.special2p = Sprite("Special2P", etc, "skill_num0");
-		ui.goSpecialArea = Sprite("SpecialArea", play, "button_skill_off").gameObject;
+		ui.icon1p = B.Sprite("Icon1P", etc);
+		ui.icon2p = B.Sprite("Icon2P", etc);
+		ui.special1p = B.Sprite("Special1P", etc, "skill_num0");
+		ui.special2p = B.Sprite("Special2P", etc, "skill_num0");
+		ui.goSpecialArea = B.Sprite("SpecialArea", play, "button_skill_off").gameObject;
 		ui.goPauseButton = B.Button("TouchPause", ui, play).gameObject;
 
-		ui.goFlame = Sprite("Flame", r, "frame").gameObject;
+		ui.goFlame = B.Sprite("Flame", r, "frame").gameObject;
 		ui.goPause = Pause(ui, r);
 		ui.goResult = Result(ui, r);
 		ui.goAd = B.Button("TouchAd", ui, r).gameObject;
 		ui.goAd.SetActive(false);
-	}
-
-	static UISprite Sprite(string name, Transform parent, string sprite = "")
-	{
-		UISprite s = B.Add<UISprite>(name, parent);
-		s.spriteName = sprite;
-		return s;
 	}
 
 	static void Anim(GameObject go, params string[] clips)
@@ -63,10 +56,10 @@ static class MatchUI
 		score.goScore = B.Make("Anim", score.transform);
 		Anim(score.goScore, "Score1PUpdate", "Score2PUpdate");
 		Transform t = score.goScore.transform;
-		score.spNow1P = Sprite("Now1P", t, "score_number00");
-		score.spNext1P = Sprite("Next1P", t, "score_number00");
-		score.spNow2P = Sprite("Now2P", t, "score_number00");
-		score.spNext2P = Sprite("Next2P", t, "score_number00");
+		score.spNow1P = B.Sprite("Now1P", t, "score_number00");
+		score.spNext1P = B.Sprite("Next1P", t, "score_number00");
+		score.spNow2P = B.Sprite("Now2P", t, "score_number00");
+		score.spNext2P = B.Sprite("Next2P", t, "score_number00");
 		score.gameObject.SetActive(false);
 		return score.gameObject;
 	}
@@ -87,7 +80,7 @@ static class MatchUI
 	static GameObject Word(string name, Transform parent)
 	{
 		GameObject go = B.Make(name, parent);
-		Sprite("one", go.transform);
+		B.Sprite("one", go.transform);
 		go.SetActive(false);
 		return go;
 	}
@@ -98,11 +91,11 @@ static class MatchUI
 		Transform t = combo.transform;
 		combo.gameObject.AddComponent<UIWidget>().alpha = 0;
 		Anim(combo.gameObject, "ComboIn");
-		combo.spNum2Back = Sprite("Num2Back", t);
-		combo.spNum1Back = Sprite("Num1Back", t);
-		combo.spNum2 = Sprite("Num2", t);
-		combo.spNum1 = Sprite("Num1", t);
-		combo.spComboChara = Sprite("Word", t, "combo_word");
+		combo.spNum2Back = B.Sprite("Num2Back", t);
+		combo.spNum1Back = B.Sprite("Num1Back", t);
+		combo.spNum2 = B.Sprite("Num2", t);
+		combo.spNum1 = B.Sprite("Num1", t);
+		combo.spComboChara = B.Sprite("Word", t, "combo_word");
 		combo.colorTrans = new[] { Color.white, new Color(1f, 1f, 0f), new Color(1f, 0.5f, 0f), new Color(1f, 0f, 0f), new Color(1f, 0f, 1f) };
 		return combo.gameObject;
 	}
@@ -111,13 +104,13 @@ static class MatchUI
 	{
 		UI_Rally rally = B.Add<UI_Rally>("Rally", parent);
 		Transform t = rally.transform;
-		rally.spNum3Back = Sprite("Num3Back", t);
-		rally.spNum2Back = Sprite("Num2Back", t);
-		rally.spNum1Back = Sprite("Num1Back", t);
-		rally.spNum3 = Sprite("Num3", t);
-		rally.spNum2 = Sprite("Num2", t);
-		rally.spNum1 = Sprite("Num1", t, "combo_num0");
-		rally.spRallyChara = Sprite("Word", t, "rally_word");
+		rally.spNum3Back = B.Sprite("Num3Back", t);
+		rally.spNum2Back = B.Sprite("Num2Back", t);
+		rally.spNum1Back = B.Sprite("Num1Back", t);
+		rally.spNum3 = B.Sprite("Num3", t);
+		rally.spNum2 = B.Sprite("Num2", t);
+		rally.spNum1 = B.Sprite("Num1", t, "combo_num0");
+		rally.spRallyChara = B.Sprite("Word", t, "rally_word");
 		rally.gameObject.SetActive(false);
 		return rally.gameObject;
 	}
@@ -127,15 +120,15 @@ static class MatchUI
 	{
 		UI_Pause pause = B.Add<UI_Pause>("Pause", parent);
 		Transform t = pause.transform;
-		Sprite("Back", t, "pause_back");
+		B.Sprite("Back", t, "pause_back");
 		pause.goSetting = B.Make("Setting", t);
-		pause.spSettingGame = Sprite("Game", pause.goSetting.transform);
-		pause.spSettingSet = Sprite("Set", pause.goSetting.transform);
+		pause.spSettingGame = B.Sprite("Game", pause.goSetting.transform);
+		pause.spSettingSet = B.Sprite("Set", pause.goSetting.transform);
 		pause.goPoint = B.Make("Point", t);
-		pause.spPoint1p = Sprite("Point1P", pause.goPoint.transform);
-		pause.spPoint2p = Sprite("Point2P", pause.goPoint.transform);
+		pause.spPoint1p = B.Sprite("Point1P", pause.goPoint.transform);
+		pause.spPoint2p = B.Sprite("Point2P", pause.goPoint.transform);
 		pause.goSet = B.Make("Set", t);
-		pause.spNowSet = Sprite("NowSet", pause.goSet.transform);
+		pause.spNowSet = B.Sprite("NowSet", pause.goSet.transform);
 		pause.uiScoreBoard = ScoreBoard(t);
 		ui.btnContinue = B.Button("TouchContinue", ui, t);
 		Anim(ui.btnContinue.gameObject, "ButtonBlink");
@@ -153,12 +146,12 @@ static class MatchUI
 		for (int i = 0; i < board.goSetScore.Length; i++)
 		{
 			OneSet set = B.Add<OneSet>("Set" + (i + 1), t);
-			set.spGame[0] = Sprite("Game1P", set.transform);
-			set.spGame[1] = Sprite("Game2P", set.transform);
+			set.spGame[0] = B.Sprite("Game1P", set.transform);
+			set.spGame[1] = B.Sprite("Game2P", set.transform);
 			board.goSetScore[i] = set.gameObject;
 		}
-		board.spSet[0] = Sprite("Sets1P", t);
-		board.spSet[1] = Sprite("Sets2P", t);
+		board.spSet[0] = B.Sprite("Sets1P", t);
+		board.spSet[1] = B.Sprite("Sets2P", t);
 		return board;
 	}
 
@@ -167,10 +160,10 @@ static class MatchUI
 	{
 		UI_Result result = B.Add<UI_Result>("Result", parent);
 		Transform t = result.transform;
-		result.goBack = Sprite("Back", t, "result_back").gameObject;
+		result.goBack = B.Sprite("Back", t, "result_back").gameObject;
 		result.goBack.SetActive(false);
-		result.spResult = Sprite("Word", t);
-		result.spRound = Sprite("Round", t);
+		result.spResult = B.Sprite("Word", t);
+		result.spRound = B.Sprite("Round", t);
 		result.spRound.gameObject.SetActive(false);
 		result.uiScoreBoard = ScoreBoard(t);
 		result.uiScoreBoard.gameObject.SetActive(false);
