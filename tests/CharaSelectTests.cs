@@ -13,8 +13,7 @@ public class CharaSelectTests
 		if (costumes != 0) SaveLoad.savedata.byCostumeRelease = costumes;
 		if (courts != 0) SaveLoad.savedata.byCourtRelease = courts;
 		PLYENV.noMode = mode;
-		MonoBehaviourSingleton<SceneManager>.I.ChangeScene(mode == PLYENV.Mode.Tournament ? "CharacterSelectTournament" : "CharacterSelectFreePlay");
-		game.Do("wait 1");
+		game.Open(mode == PLYENV.Mode.Tournament ? "CharacterSelectTournament" : "CharacterSelectFreePlay");
 		return game;
 	}
 

@@ -13,8 +13,7 @@ public class ContentsTests
 		var game = new Game();
 		game.Do("wait 1");
 		setup?.Invoke();
-		MonoBehaviourSingleton<SceneManager>.I.ChangeScene("Contents_Google_ios");
-		game.Do("wait 1");
+		game.Open("Contents_Google_ios");
 		return game;
 	}
 
@@ -25,7 +24,7 @@ public class ContentsTests
 	{
 		Unibiller.TestSetBought();
 		using var game = new Game();
-		game.Do("wait 1", "press TouchStart", "wait 1", "press TouchOK", "wait 0.1", "press TouchContents", "wait 1");
+		game.ToMenu("press TouchContents", "wait 1");
 		Assert.Contains("UI Root/TP label: " + SaveLoad.savedata.numPoint, game.Show());
 		int monthCourt = DT_Contents.CourtToContens[DT_Court.monthRelease[DateTime.Now.Month - 1]];
 		game.Do("press Content" + monthCourt.ToString("D2"), "wait 0.1");

@@ -1,6 +1,7 @@
 // Test helper: a run of the host's runner on a save file of its own, with what it printed.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,16 @@ public sealed class Game : IDisposable
 	}
 
 	public string Show() => Do("show");
+
+	// Title -> main menu, with its first visit's mission notice closed.
+	public string ToMenu(params string[] then) => Do(new[] { "wait 1", "press TouchStart", "wait 1", "press TouchOK", "wait 0.1" }.Concat(then).ToArray());
+
+	// Asks SceneManager for the scene, as the game's buttons do, and waits until it is open.
+	public void Open(string scene)
+	{
+		MonoBehaviourSingleton<SceneManager>.I.ChangeScene(scene);
+		Do("wait 1");
+	}
 
 	public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 

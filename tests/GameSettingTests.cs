@@ -3,9 +3,6 @@ using Xunit;
 
 public class GameSettingTests
 {
-	// Title, main menu (closing the first visit's mission notice), as the game reaches it.
-	static void ToMenu(Game game) => game.Do("wait 1", "press TouchStart", "wait 1", "press TouchOK", "wait 0.1");
-
 	static string Open(Game game)
 	{
 		game.Do("press TouchSetting", "wait 1");
@@ -16,7 +13,7 @@ public class GameSettingTests
 	public void DecideSavesTheChoicesAndTheyOutliveARestart()
 	{
 		using var game = new Game();
-		ToMenu(game);
+		game.ToMenu();
 		string shown = Open(game);
 		Assert.StartsWith("scene: GameSetting", shown);
 		Assert.Contains("UI Root/Beginner sprite: btn_Beginner_on", shown);
@@ -32,7 +29,7 @@ public class GameSettingTests
 		Assert.Equal((2, 6, 3), (SaveLoad.settings.noCPUStrength, SaveLoad.settings.noGame, SaveLoad.settings.noWinSet));
 
 		game.Start();
-		ToMenu(game);
+		game.ToMenu();
 		shown = Open(game);
 		Assert.Contains("UI Root/Advanced toggle: on", shown);
 		Assert.Contains("UI Root/Game6 toggle: on", shown);
@@ -44,7 +41,7 @@ public class GameSettingTests
 	public void BackLeavesWithoutSaving()
 	{
 		using var game = new Game();
-		ToMenu(game);
+		game.ToMenu();
 		Open(game);
 		game.Do("press Intermediate", "press Game4", "press Set2");
 		Assert.Contains("scene: MainMenu", game.Do("press TouchBack", "wait 1"));

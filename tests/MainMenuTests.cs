@@ -8,7 +8,7 @@ public class MainMenuTests
 	static Game Menu()
 	{
 		var game = new Game();
-		game.Do("wait 1", "press TouchStart", "wait 1", "press TouchOK", "wait 0.1");
+		game.ToMenu();
 		return game;
 	}
 

@@ -40,8 +40,7 @@ public class MatchModesTests
 		game.Do("wait 1");
 		(PLYENV.noMode, PLYENV.settingClass, PLYENV.noGame, PLYENV.noWinSet, PLYENV.noSet) = (mode, settingClass, 2, winSets, 2 * winSets - 1);
 		PLYENV.noTournamentWin = 0;
-		MonoBehaviourSingleton<SceneManager>.I.ChangeScene("Match");
-		game.Do("wait 1");
+		game.Open("Match");
 		return game;
 	}
 
@@ -117,7 +116,7 @@ public class MatchModesTests
 	public void TournamentTakesThreeUnbeatenOpponentsToTheCongratulation()
 	{
 		using var game = new Game();
-		game.Do("wait 1", "press TouchStart", "wait 1", "press TouchOK", "wait 0.1", "press TouchTournament", "wait 1", "press TouchNext", "wait 1");
+		game.ToMenu("press TouchTournament", "wait 1", "press TouchNext", "wait 1");
 		var met = new List<int>();
 		for (int round = 1; round <= 3; round++)
 		{

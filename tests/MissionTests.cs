@@ -41,8 +41,7 @@ public class MissionTests
 		game.Do("wait 1");
 		Assert.Equal(1, M.bEquipFlag);
 		Assert.True(M.equip[0].isClear && !M.equip[0].isNew && !M.mission[0].isNew);
-		MonoBehaviourSingleton<SceneManager>.I.ChangeScene("Match");
-		game.Do("wait 1");
+		game.Open("Match");
 		MatchManager match = Game.Find<MatchManager>("MatchManager");
 		Assert.True(match._IsVeryGoodRange && !match._IsCharaScale);
 	}

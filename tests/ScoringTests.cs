@@ -25,8 +25,7 @@ public class ScoringTests
 		game.Do("wait 1");
 		PLYENV.noMode = PLYENV.Mode.Free;
 		(PLYENV.noGame, PLYENV.noWinSet, PLYENV.noSet) = (games, winSets, 2 * winSets - 1);
-		MonoBehaviourSingleton<SceneManager>.I.ChangeScene("Match");
-		game.Do("wait 1");
+		game.Open("Match");
 		Settle(game);
 		return game;
 	}
