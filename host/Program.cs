@@ -10,7 +10,7 @@ static class Program
 		save = Path.GetFullPath(string.IsNullOrEmpty(save) ? Path.Combine("save", "prefs.txt") : save);
 		Directory.CreateDirectory(Path.GetDirectoryName(save));
 		Console.WriteLine("save: " + save);
-		var runner = new Runner(save, Console.Out);
+		var runner = new Runner(save, Console.Out, Environment.TickCount);
 		runner.Start(args.Length > 0 ? args[0] : null);
 		runner.RunLines(Console.In);
 	}

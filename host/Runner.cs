@@ -1,5 +1,6 @@
 // The runner: stands in for the engine's player. It resets the engine stand-in, builds scenes with the [Scene]
-// builders, and runs typed commands (wait, press, tap, swipe, key, gui, show, network, repeat, quit); the tests drive it too.
+// builders, and runs typed commands (wait, press, tap, swipe, key, gui, show, network, tilt, background, repeat, quit);
+// the tests drive it too.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,12 +13,15 @@ public class Runner
 {
 	readonly string prefsPath;
 	readonly TextWriter output;
+	readonly int seed;
 	static Dictionary<string, MethodInfo> scenes;
 
-	public Runner(string prefsPath, TextWriter output)
+	// seed: Random's seed (the start takes one from the clock, the tests a fixed one).
+	public Runner(string prefsPath, TextWriter output, int seed)
 	{
 		this.prefsPath = prefsPath;
 		this.output = output;
+		this.seed = seed;
 	}
 
 	// [Scene] builders of the host and of any loaded assembly that references it (the tests).
@@ -36,7 +40,7 @@ public class Runner
 	public void Start(string scene = null)
 	{
 		scenes = Scenes();
-		EngineHost.Reset(prefsPath, 1);
+		EngineHost.Reset(prefsPath, seed);
 		EngineHost.Print = output.WriteLine;
 		EngineHost.SceneBuilder = name =>
 		{
@@ -83,6 +87,8 @@ public class Runner
 			case "show": Show(); break;
 			case "network" when w.Length == 2 && (w[1] == "on" || w[1] == "off"):
 				EngineHost.Reachability = w[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; break;
+			case "tilt" when w.Length == 2 && TryF(w[1], out float ax): EngineHost.Acceleration = new Vector3(ax, 0, -1); break;
+			case "background" when w.Length == 2 && (w[1] == "on" || w[1] == "off"): EngineHost.ApplicationPause(w[1] == "on"); break;
 			case "repeat" when w.Length >= 3 && int.TryParse(w[1], out int n):
 				string inner = rest.Substring(w[1].Length).Trim();
 				for (int i = 0; i < n; i++) if (!Do(inner)) return false;

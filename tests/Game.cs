@@ -21,7 +21,7 @@ public sealed class Game : IDisposable
 
 	public void Start(string scene = null)
 	{
-		Runner = new Runner(SavePath, output);
+		Runner = new Runner(SavePath, output, 1);
 		Runner.Start(scene);
 	}
 

@@ -85,6 +85,28 @@ public class MatchModesTests
 		Assert.Equal(tp, SaveLoad.savedata.numPoint);
 	}
 
+	// Going to the background pauses a match in play, and the time there is not play time; on the result (no pause
+	// button) it shows the ad instead, and coming back hides it.
+	[Fact]
+	public void GoingToTheBackgroundPausesTheMatchOrShowsTheAd()
+	{
+		using var game = new Game();
+		game.Do("wait 1", "press TouchQuick", "wait 1");
+		Points(game, true, 1);
+		game.Do("background on", "wait 100");
+		int played = SaveLoad.savedata.totalPlayTime;
+		Assert.Contains("PlayUI/Pause/Back", game.Do("background off", "wait 1", "show"));
+		Assert.Equal(0, Time.timeScale);
+		MonoBehaviourSingleton<SceneManager>.I.UpdateTime();
+		Assert.InRange(SaveLoad.savedata.totalPlayTime - played, 1, 2);
+
+		game.Do("press TouchContinue", "wait 0.3");
+		Points(game, true, 3);
+		Assert.Contains("ad: ADGUnitySDK.showADG", game.Do("background on"));
+		Assert.DoesNotContain("PlayUI/Pause/Back", game.Show());
+		Assert.Contains("ad: ADGUnitySDK.hideADG", game.Do("background off"));
+	}
+
 	// Win or lose points by class (Rally: by rallies; it ends at the first point and counts as won), then the buttons.
 	[Theory]
 	[InlineData(PLYENV.Mode.Quick, 1, false, 4, "中級で敗北", 25, "TouchRetry TouchMenu")]

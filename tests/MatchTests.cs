@@ -79,10 +79,19 @@ public class MatchTests
 		BallManager ball = Game.Find<BallManager>("MatchManager/Ball");
 		game.Do("tap", "wait 0.9", "tap", "wait 0.5");
 		Assert.NotEqual(match.MyPlayer, ball.LastReceivePlayer);
-		EngineHost.Acceleration = new Vector3(tilt, 0, -1);
-		game.Do("wait 0.6", input, "wait 0.2");
+		game.Do("tilt " + tilt, "wait 0.6", input, "wait 0.2");
 		Assert.Equal(match.MyPlayer, ball.LastReceivePlayer);
 		Assert.Equal(stroke, ball.GetState());
+	}
+
+	// Swiped sideways at the toss with the device tilted, the serve is a slice.
+	[Fact]
+	public void TiltedSwipeServesASlice()
+	{
+		using var game = new Game();
+		StartQuick(game);
+		game.Do("tilt 1", "tap", "wait 0.9", "swipe 200 0", "wait 0.1");
+		Assert.Equal(BallManager.State.SLICE_SERVE, Game.Find<BallManager>("MatchManager/Ball").GetState());
 	}
 
 	// The CPU serves every kind its table weighs (flat, slice, spin, top-slice), as StartServe tells them apart.

@@ -30,6 +30,7 @@ namespace UnityEngine
 		internal static bool building;
 		internal static string pendingLevel;
 		internal static long frame;
+		internal static bool suspended;   // in the background: the clock runs, frames don't
 		internal static readonly Dictionary<long, List<Touch>> touches = new Dictionary<long, List<Touch>>();
 		internal static readonly Dictionary<long, List<KeyCode>> keys = new Dictionary<long, List<KeyCode>>();
 		internal static readonly List<string> guiPress = new List<string>();
@@ -38,7 +39,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in objs.ToArray()) if (g.transform.parent == null) try { Kill(g); } catch (Exception) { }
 			objs.Clear(); doomed.Clear(); routines.Clear(); touches.Clear(); keys.Clear(); guiPress.Clear(); GuiShown.Clear();
-			Exceptions.Clear(); pendingLevel = null; building = false; frame = 0; LoadedScene = ""; QuitRequested = false;
+			Exceptions.Clear(); pendingLevel = null; building = false; suspended = false; frame = 0; LoadedScene = ""; QuitRequested = false;
 			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork; Acceleration = new Vector3(0, 0, -1);
 			Time.Reset(); Input.Clear(); Collider.touching.Clear(); Random.InitState(seed); PlayerPrefs.Bind(prefsPath);
 		}
@@ -61,6 +62,7 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			if (suspended) { Time.Advance(true); return; }
 			frame++;
 			Time.Advance();
 			Input.BeginFrame();
@@ -83,9 +85,11 @@ namespace UnityEngine
 			if (pendingLevel != null) { string l = pendingLevel; pendingLevel = null; LoadScene(l); }
 		}
 
-		// Sends OnApplicationPause(pause) to every running behaviour (the app going to or back from the background).
+		// Sends OnApplicationPause(pause) to every running behaviour (the app going to or back from the background);
+		// in the background, frames only advance the real clock.
 		public static void ApplicationPause(bool pause)
 		{
+			suspended = pause;
 			foreach (MonoBehaviour m in Live<MonoBehaviour>()) if (Runs(m)) Send(m, Msg.OnApplicationPause, pause);
 		}
 
