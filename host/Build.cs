@@ -33,11 +33,10 @@ public static class Build
 		return b;
 	}
 
-	public static UIToggle Toggle(string name, int group, Transform parent, MonoBehaviour target = null, string method = null)
+	public static UIToggle Toggle(string name, int group, Transform parent)
 	{
 		UIToggle t = Add<UIToggle>(name, parent);
 		t.group = group;
-		if (target != null && method != null) t.onChange.Add(new EventDelegate(target, method));
 		return t;
 	}
 

@@ -58,7 +58,7 @@ public class Runner
 		while ((line = input.ReadLine()) != null) if (!Do(line)) break;
 	}
 
-	// Runs one command line; false on quit (or when the game quit).
+	// Runs one command line; false on quit.
 	public bool Do(string commandLine)
 	{
 		string line = (commandLine ?? "").Trim();
@@ -95,7 +95,6 @@ public class Runner
 				break;
 			default: output.WriteLine("unknown command: " + line); break;
 		}
-		if (EngineHost.QuitRequested) { output.WriteLine("application quit"); return false; }
 		return true;
 	}
 
@@ -104,7 +103,7 @@ public class Runner
 
 	void Frames(int n)
 	{
-		for (int i = 0; i < n && !EngineHost.QuitRequested; i++) Guard(EngineHost.Frame);
+		for (int i = 0; i < n; i++) Guard(EngineHost.Frame);
 	}
 
 	void Guard(Action a)

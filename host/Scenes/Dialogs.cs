@@ -1,4 +1,5 @@
-// Scene builders: DialogManager's prefabs (the dialog root, the backdrop "black" and prfDialog[0..7]).
+// Scene builders: DialogManager's prefabs (the dialog root, the backdrop "black" and prfDialog[0..5]; [6] and [7],
+// the SP store's dialogs, are shown by nothing).
 using UnityEngine;
 
 static class Dialogs
@@ -15,8 +16,6 @@ static class Dialogs
 			Dialog("HelpPlay", "TouchClose"),
 			Dialog("Message", "TouchOK"),
 			Dialog("YesNo", "TouchYes", "TouchNo"),
-			Dialog("SpCheckBuy", "TouchYes", "TouchNo"),
-			Dialog("SpSuccessBuy", "TouchOK"),
 		};
 	}
 

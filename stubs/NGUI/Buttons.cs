@@ -1,5 +1,5 @@
 // Stand-in for the NGUI widget kit: our own small working replacement of UIButton, UIToggle (groups with one
-// active toggle each) and EventDelegate (a method by name on a target, or a callback).
+// active toggle each) and EventDelegate (a method by name on a target).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,16 +9,12 @@ using UnityEngine;
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
 	public MonoBehaviour target;
 	public string methodName;
-	[NonSerialized] Callback callback;
 	public EventDelegate() { }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
-	public EventDelegate(Callback call) { callback = call; }
 	public void Execute()
 	{
-		if (callback != null) { callback(); return; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return;
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 		{
@@ -32,12 +28,6 @@ public class EventDelegate
 		if (list == null) return;
 		foreach (EventDelegate d in list.ToArray()) d?.Execute();
 	}
-	public static EventDelegate Add(List<EventDelegate> list, Callback call)
-	{
-		var d = new EventDelegate(call);
-		list.Add(d);
-		return d;
-	}
 }
 
 public class UIButton : MonoBehaviour
@@ -49,9 +39,7 @@ public class UIButton : MonoBehaviour
 
 public class UIToggle : MonoBehaviour
 {
-	public static UIToggle current;
 	public int group;
-	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] bool _value;
 	public bool value
 	{
@@ -63,9 +51,6 @@ public class UIToggle : MonoBehaviour
 			if (value && group != 0)
 				foreach (UIToggle t in UnityEngine.Object.FindObjectsOfType(typeof(UIToggle)))
 					if (t != this && t.group == group && t.enabled) t.value = false;
-			UIToggle prev = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); } finally { current = prev; }
 		}
 	}
 	public static UIToggle GetActiveToggle(int group) =>

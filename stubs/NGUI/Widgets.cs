@@ -5,7 +5,6 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
-	public int depth;
 	public float alpha { get => color.a; set => color.a = value; }
 	public void MakePixelPerfect() { }
 }
@@ -20,15 +19,11 @@ public class UISprite : UIWidget
 	public string spriteName = "";
 }
 
-public class UITexture : UIWidget
-{
-	public Texture mainTexture;
-}
+public class UITexture : UIWidget { }
 
 public class UIPanel : MonoBehaviour
 {
 	public int depth;
-	public float alpha = 1;
 }
 
 public class UISlider : MonoBehaviour

@@ -16,12 +16,9 @@ namespace UnityEngine
 		public static Action<string> Print = s => Console.WriteLine(s);   // where stand-ins report (ads, logs)
 		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static Vector3 Acceleration = new Vector3(0, 0, -1);
-		public static bool QuitRequested { get; internal set; }
 		public static string LoadedScene { get; private set; } = "";
 		public static IEnumerable<GameObject> Objects => objs.Where(g => !g.dead).ToList();
 		public static List<string> GuiShown { get; } = new List<string>();
-		// A script's exception is reported and the frame goes on, as in Unity; the host's tests can read them here.
-		public static List<Exception> Exceptions { get; } = new List<Exception>();
 
 		internal static List<GameObject> objs = new List<GameObject>();
 		internal static List<Object> doomed = new List<Object>();
@@ -39,7 +36,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in objs.ToArray()) if (g.transform.parent == null) try { Kill(g); } catch (Exception) { }
 			objs.Clear(); doomed.Clear(); routines.Clear(); touches.Clear(); keys.Clear(); guiPress.Clear(); GuiShown.Clear();
-			Exceptions.Clear(); pendingLevel = null; building = false; suspended = false; frame = 0; LoadedScene = ""; QuitRequested = false;
+			pendingLevel = null; building = false; suspended = false; frame = 0; LoadedScene = "";
 			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork; Acceleration = new Vector3(0, 0, -1);
 			Time.Reset(); Input.Clear(); Collider.touching.Clear(); Random.InitState(seed); PlayerPrefs.Bind(prefsPath);
 		}
@@ -216,9 +213,9 @@ namespace UnityEngine
 			try { return mi.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null); }
 			catch (Exception e) { Report(e); return null; }
 		}
+		// A script's exception is printed and the frame goes on, as in Unity.
 		public static void Report(Exception e)
 		{
-			Exceptions.Add(e);
 			string at = e.StackTrace?.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("at ")) ?? "";
 			Print("exception: " + e.GetType().Name + ": " + e.Message + " " + at);
 		}

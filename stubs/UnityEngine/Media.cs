@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): legacy Animation (clips with a length, advanced by scaled time),
-// silent AudioSource/AudioClip, Camera projection, trigger colliders, and renderers/particles/textures as plain
+// silent AudioSource/AudioClip, Camera projection, trigger colliders, and renderers/particles as plain
 // objects (no renderer). Not the engine.
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,6 @@ namespace UnityEngine
 		[NonSerialized] float t;
 		public float time { get => t; set => t = value; }
 		public float length => clip != null ? clip.length : 0;
-		public float normalizedTime { get => length > 0 ? t / length : 0; set => t = value * length; }
 	}
 
 	public class Animation : Behaviour
@@ -117,32 +116,25 @@ namespace UnityEngine
 			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * (Mathf.Abs(l.z) < 1e-6f ? 1e-6f : l.z);
 			return new Vector3(0.5f + l.x / (h * aspect) * 0.5f, 0.5f + l.y / h * 0.5f, l.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			Vector3 v = WorldToViewportPoint(p);
-			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-		}
 	}
 
-	public class Texture : Object { }
 	public class Renderer : Component { public bool enabled = true; }
 	public class ParticleSystemRenderer : Renderer { }
 	public class TrailRenderer : Renderer { public float startWidth = 1, endWidth = 1; }
 
-	// Plays for duration (scaled time) unless it loops; a ParticleSystemRenderer comes with it.
+	// Plays (looping) from Play until Stop or Pause; a ParticleSystemRenderer comes with it.
 	public class ParticleSystem : Component
 	{
-		public float startSize = 1, duration = 5, emissionRate = 10;
-		public bool loop = true, playOnAwake = true;
-		[NonSerialized] float t0 = float.NaN;
-		[NonSerialized] bool paused;
-		public bool isPlaying => !float.IsNaN(t0) && !paused && (loop || Time.time - t0 < duration);
-		public void Play() { if (float.IsNaN(t0) || !isPlaying && !paused) t0 = Time.time; paused = false; }
-		public void Stop() { t0 = float.NaN; paused = false; }
-		public void Pause() { if (!float.IsNaN(t0)) paused = true; }
+		public float startSize = 1, emissionRate = 10;
+		public bool playOnAwake = true;
+		[NonSerialized] bool playing, paused;
+		public bool isPlaying => playing && !paused;
+		public void Play() { playing = true; paused = false; }
+		public void Stop() { playing = paused = false; }
+		public void Pause() { paused = playing; }
 		public void Clear() { }
-		public void Simulate(float t) { if (!float.IsNaN(t0)) t0 = Time.time - t; }
-		internal override void OnEnabled() { if (playOnAwake && float.IsNaN(t0)) Play(); }
+		public void Simulate(float t) { }
+		internal override void OnEnabled() { if (playOnAwake && !playing) Play(); }
 	}
 
 	public class Collider : Component

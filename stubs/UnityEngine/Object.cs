@@ -43,14 +43,12 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; }
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			transform = (Transform)Attach(typeof(Transform));
 			EngineHost.objs.Add(this);
-			foreach (Type t in components) AddComponent(t);
 		}
-		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => !dead && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value)
@@ -92,8 +90,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		public Component GetComponentInChildren(Type t) => GetComponentsInChildren(t).FirstOrDefault();
-		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
 		public Animation animation => GetComponent<Animation>();
 		public Renderer renderer => GetComponent<Renderer>();
 
