@@ -1244,14 +1244,14 @@ public Vector3 Position {
 
 		velocity *= _rate;
 		
-		// The input curve is multiplied by the parameter angle and clamped to ±90 degrees, keeping
-		// the tangent in InitReceiveParam finite.
+		// The input curve is multiplied by the parameter angle and clamped to ±45 degrees, so the
+		// tangent in InitReceiveParam keeps the sideways peak within half the flight length.
 		_curve *= _ReceivePrm[(int)ReceivePrmID.SLICE].curve_angle;
 		
 		if (_curve < 0.0f) {
-			_curve = (_curve < -90.0f) ? -90.0f : _curve;
+			_curve = (_curve < -45.0f) ? -45.0f : _curve;
 		} else {
-			_curve = (_curve > 90.0f) ? 90.0f : _curve;
+			_curve = (_curve > 45.0f) ? 45.0f : _curve;
 		}
 		
 		InitReceiveParam(_target, velocity, height, _curve);

@@ -60,12 +60,14 @@ public class Pauser : MonoBehaviour
 
     public static void Pause()
     {
-        // Affects global game time, independent of any instance's components.
+        // Stops game time and the components under every registered Pauser.
+        targets.ForEach(obj => obj.OnPause());
         Time.timeScale = 0;
     }
 
     public static void Resume()
     {
+        targets.ForEach(obj => obj.OnResume());
         Time.timeScale = 1;
     }
 }

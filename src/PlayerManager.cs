@@ -228,9 +228,9 @@ public class PlayerManager : MonoBehaviour {
                                 // either way.
                                 if( is_auto_slice ) {
                                     _CtrlFlg |= CtrlFlg.SLICE_L | CtrlFlg.AUTO_SLICE | CtrlFlg.SWING_L;
-                                } else  if( Input.accelerationEvents[ 0 ].acceleration.x < -0.3f ) {
+                                } else  if( Input.acceleration.x < -0.3f ) {
                                     _CtrlFlg |= CtrlFlg.SLICE_L | CtrlFlg.SWING_L;
-                                } else if( Input.accelerationEvents[ 0 ].acceleration.x > 0.3f ) {
+                                } else if( Input.acceleration.x > 0.3f ) {
                                     _CtrlFlg |= CtrlFlg.SLICE_R | CtrlFlg.SWING_L;
                                 } else {
                                     _CtrlFlg |= CtrlFlg.TOPSPIN | CtrlFlg.SWING_L;
@@ -238,9 +238,9 @@ public class PlayerManager : MonoBehaviour {
                             } else if (_Touch.deltaPosition.x > 0) {
                                 if( is_auto_slice ) {
                                     _CtrlFlg |= CtrlFlg.SLICE_R | CtrlFlg.AUTO_SLICE | CtrlFlg.SWING_R;
-                                } else  if( Input.accelerationEvents[ 0 ].acceleration.x < -0.3f ) {
+                                } else  if( Input.acceleration.x < -0.3f ) {
                                     _CtrlFlg |= CtrlFlg.SLICE_L | CtrlFlg.SWING_R;
-                                } else if( Input.accelerationEvents[ 0 ].acceleration.x > 0.3f ) {
+                                } else if( Input.acceleration.x > 0.3f ) {
                                     _CtrlFlg |= CtrlFlg.SLICE_R | CtrlFlg.SWING_R;
                                 } else {
                                     _CtrlFlg |= CtrlFlg.TOPSPIN | CtrlFlg.SWING_R;

@@ -22,6 +22,7 @@ public class SpriteFlicker : MonoBehaviour
             // Removes only this component when no UITexture is present, so Update never runs on a
             // null texture.
             Destroy(this);
+            enabled = false;
         }
     }
 

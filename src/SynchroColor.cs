@@ -12,13 +12,19 @@ public class SynchroColor : MonoBehaviour
         spMine = this.GetComponent<UISprite>();
 
         if (spMine == null)
+        {
             Destroy(this);
+            enabled = false;
+        }
 
         if (spParent == null)
             spParent = this.transform.parent.GetComponent<UISprite>();
 
         if (spParent == null)
+        {
             Destroy(this);
+            enabled = false;
+        }
     }
     void Update()
     {

@@ -404,8 +404,8 @@ public class UIManager : MonoBehaviourSingleton<UIManager> {
 		MonoBehaviourSingleton<SoundManager>.I.PlaySE(SNDID.SE.PAUSE);
 		// Setting timeScale to 0 freezes gameplay; ClosePause restores it to 1.
 		Time.timeScale = 0.0f;
-		// XOR toggles the PAUSE_RETURN bit; ClosePause sets it again with OR.
-		bTouchFlag ^= 4; // ポーズ状態	
+		// Clears the PAUSE_RETURN bit; ClosePause sets it again with OR.
+		bTouchFlag &= ~4; // ポーズ状態	
 		bTouchFlag |= 1; // ポーズ処理有
 		
 		btnContinue.isEnabled = true;

@@ -58,6 +58,7 @@ public class MatchModesTests
 		Points(game, true, 1);
 		string shown = game.Do("press TouchPause", "wait 1", "show");
 		Assert.Equal(0, Time.timeScale);
+		Assert.False(UIManager.I.isTouch(UIManager.ButtonID.PAUSE_RETURN));
 		Assert.Contains("PlayUI/Pause/Point/Point1P sprite: score_number01", shown);
 		Assert.DoesNotContain("Pause/Setting", shown);
 		shown = game.Do("press TouchHelp", "wait 0.1", "show");
@@ -67,6 +68,7 @@ public class MatchModesTests
 		Assert.Equal(0, Time.timeScale);
 		Assert.DoesNotContain("PlayUI/Pause", game.Do("wait 0.2", "show"));
 		Assert.Equal(1, Time.timeScale);
+		Assert.True(UIManager.I.isTouch(UIManager.ButtonID.PAUSE_RETURN));
 
 		Points(game, true, 3);
 		Assert.Contains("PlayUI/Result/Word sprite: word_win", game.Show());
