@@ -44,6 +44,9 @@ public class MissionTests
 		game.Open("Match");
 		MatchManager match = Game.Find<MatchManager>("MatchManager");
 		Assert.True(match._IsVeryGoodRange && !match._IsCharaScale);
+		M.bEquipFlag = 1 << (int)IDX_M_Unique.COLORFUL_TRAIL;
+		game.Open("Match");
+		Assert.True(Game.Find<MatchManager>("MatchManager")._IsBallEffect);
 	}
 
 	[Theory]

@@ -38,6 +38,7 @@ static class MatchScene
 		BallManager ball = Build.Add<BallManager>("Ball", match.transform);
 		ball._MatchMng = match;
 		ball.gameObject.AddComponent<SphereCollider>().radius = 0.11f;
+		ball._PrefabTrail = new GameObject[ball._PrefabTrail.Length + 1];	// and the very-good topspin's (TopSpin_B)
 		for (int i = 0; i < ball._PrefabTrail.Length; i++)
 			ball._PrefabTrail[i] = Build.Prefab("Trail" + i).AddComponent<TrailRenderer>().gameObject;
 		ball._PrefabAura = Aura("Aura");
