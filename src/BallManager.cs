@@ -1023,7 +1023,7 @@ public Vector3 Position {
 				if (_IsHitNet == false) {
 					moveVector = -moveVector;
 					moveVelocity *= 0.05f;
-					movePrmUD.velocity = -movePrmUD.velocity * 0.5f;
+					movePrmUD.velocity = -Mathf.Abs(movePrmUD.velocity) * 0.5f;
 					_IsHit = true;
 					PlayEffect(EffectManager.BallID.HitNet);
 					SoundManager.Instance.PlaySE(SNDID.SE.NET, 1f, false);
