@@ -1613,7 +1613,7 @@ public Vector3 Position {
 		UIManager.I.SetRally(_RallyCount);
 		
 		// Treats moveVelocity as metres per second and converts it to km/h (x3600/1000). Example:
-		// 30 m/s gives 108 km/h. _SpeedMax is never reset in the code shown.
+		// 30 m/s gives 108 km/h. _SpeedMax is never reset.
 		_Speed = moveVelocity * 60.0f * 60.0f;
 		_Speed /= 1000;
 		if (_Speed > _SpeedMax) {

@@ -50,9 +50,6 @@ public static class SaveLoad
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
         public bool[] bEquipNew;
 
-        /// <summary>
-        /// Kept in the save layout even though no code shown here reads it.
-        /// </summary>
         public int byEquip;
 
         public int totalPlayTime;
