@@ -183,15 +183,15 @@ public class AiManager : MonoBehaviour
         {
             if (param.flat_l > 0 && (0 <= randVal && randVal < param.flat_l))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN | PlayerManager.CtrlFlg.COURSE_LEFT;
+                return PlayerManager.CtrlFlg.FLAT_S | PlayerManager.CtrlFlg.COURSE_LEFT;
             }
             else if (param.flat_c > 0 && (param.flat_l <= randVal && randVal < (param.flat_l + param.flat_c)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN;
+                return PlayerManager.CtrlFlg.FLAT_S;
             }
             else if (param.flat_r > 0 && ((param.flat_l + param.flat_c) <= randVal && randVal < (param.flat_l + param.flat_c + param.flat_r)))
             {
-                return PlayerManager.CtrlFlg.TOPSPIN | PlayerManager.CtrlFlg.COURSE_RIGHT;
+                return PlayerManager.CtrlFlg.FLAT_S | PlayerManager.CtrlFlg.COURSE_RIGHT;
             }
         }
 

@@ -112,7 +112,7 @@ public class BallManager : MonoBehaviour
 		MAX,
 	}
 
-	private	enum	ReceivePrmID
+	public	enum	ReceivePrmID
 	{
 		TOPSPIN = 0,		// トップスピン
 		SLICE,				// スライス
@@ -133,8 +133,8 @@ public class BallManager : MonoBehaviour
 		MAX,
 	}
 
-	public	ServeParam[]	_ServePrm = new ServeParam[4];
-	public	ReceiveParam[]	_ReceivePrm = new ReceiveParam[4];
+	public	ServeParam[]	_ServePrm = new ServeParam[(int)ServePrmID.MAX];
+	public	ReceiveParam[]	_ReceivePrm = new ReceiveParam[(int)ReceivePrmID.MAX];
 	BallParamLoader			_BallParamLoader = new BallParamLoader();
 	
 	private	float			_TouchRate = 1.0f;	// タッチレート
@@ -147,12 +147,12 @@ public class BallManager : MonoBehaviour
 	public	bool			_IsEnableEffect = true;
 
 	EffectManager		_EffectMng;
-	EffectPlayManager[]	_EffPlyMng = new EffectPlayManager[9];
+	EffectPlayManager[]	_EffPlyMng = new EffectPlayManager[(int)EffectManager.BallID.Max];
 	
 	float				_Speed, _SpeedMax;
 	public	bool		_IsDispOnGUI = false;
 	
-	bool	CheckArrr( Attr attr ) { return ( ( _Attr & attr) != 0 ); }
+	bool	CheckAttr( Attr attr ) { return ( ( _Attr & attr) != 0 ); }
 
 public Vector3 Position {
 		get { return position; }
@@ -337,7 +337,7 @@ public Vector3 Position {
 	}
 
 	/// <summary>
-	/// The TopSpin slot uses the extra prefab at index Max when _IsBallEffect is on, so
+	/// The TopSpin slot uses the extra prefab TopSpin_B (index Max) when _IsBallEffect is on, so
 	/// _PrefabTrail needs Max+1 entries to cover it.
 	/// </summary>
 	private void	InitTrail()
@@ -345,7 +345,7 @@ public Vector3 Position {
 		for (int i = 0; i < (int)Trail.Max; i++) {
 			if (i == (int)Trail.TopSpin) {
 				if (_MatchMng._IsBallEffect) {
-					_Trail[i] = Instantiate(_PrefabTrail[(int)Trail.Max]) as GameObject;
+					_Trail[i] = Instantiate(_PrefabTrail[(int)Trail.TopSpin_B]) as GameObject;
 				}else{
 					_Trail[i] = Instantiate(_PrefabTrail[i]) as GameObject;
 				}
@@ -365,7 +365,7 @@ public Vector3 Position {
 		Trail trail = Trail.TopSpin;
 
 		switch (state) {
-		case State.SPIN_SERVE:		trail = Trail.Start;		break;
+		case State.SPIN_SERVE:		trail = Trail.SpinServe;		break;
 		case State.SLICE_SERVE:		trail = Trail.SliceServe;	break;
 		case State.TOPSLICE_SERVE:	trail = Trail.TopSliceServe;	break;
 		case State.FLAT_SERVE:		trail = Trail.FlatServe;	break;
@@ -637,18 +637,18 @@ public Vector3 Position {
 
 		if(_IsEnableEffect == false) return;
 
-		_AuraEdit[0].startSize = GetRatePrm( _fireFlash_startSizeMin, _fireFlash_startSizeMax, rate );
-		_AuraEdit[1].startSize = GetRatePrm( _demoEffectSmoke_startSizeMin, _demoEffectSmoke_startSizeMax, rate );
-		_AuraEdit[1].emissionRate = GetRatePrm( _demoEffectSmoke_emissionRateMin, _demoEffectSmoke_emissionRateMax, rate );
-		_AuraEdit[2].startSize = GetRatePrm( _demoEffectBurningSmoke_startSizeMin, _demoEffectBurningSmoke_startSizeMax, rate );
-		_AuraEdit[2].emissionRate = GetRatePrm( _demoEffectBurningSmoke_emissionRateMin, _demoEffectBurningSmoke_emissionRateMax, rate );
-		_AuraEdit[3].startSize = GetRatePrm( _fireMid_startSizeMin, _fireMid_startSizeMax, rate );
-		_AuraEdit[4].startSize = GetRatePrm( _sparks_startSizeMin, _sparks_startSizeMax, rate );
-		_AuraEdit[4].emissionRate = GetRatePrm( _sparks_emissionRateMin, _sparks_emissionRateMax, rate );
-		_AuraEdit[5].startSize = GetRatePrm( _innerFire_startSizeMin, _innerFire_startSizeMax, rate );
-		_AuraEdit[5].emissionRate = GetRatePrm( _innerFire_emissionRateMin, _innerFire_emissionRateMax, rate );
-		_AuraEdit[6].startSize = GetRatePrm( _smoke_startSizeMin, _smoke_startSizeMax, rate );
-		_AuraEdit[6].emissionRate = GetRatePrm( _smoke_emissionRateMin, _smoke_emissionRateMax, rate );
+		_AuraEdit[(int)AuraEdit.fireFlash].startSize = GetRatePrm( _fireFlash_startSizeMin, _fireFlash_startSizeMax, rate );
+		_AuraEdit[(int)AuraEdit.demoEffectSmoke].startSize = GetRatePrm( _demoEffectSmoke_startSizeMin, _demoEffectSmoke_startSizeMax, rate );
+		_AuraEdit[(int)AuraEdit.demoEffectSmoke].emissionRate = GetRatePrm( _demoEffectSmoke_emissionRateMin, _demoEffectSmoke_emissionRateMax, rate );
+		_AuraEdit[(int)AuraEdit.demoEffectBurningSmoke].startSize = GetRatePrm( _demoEffectBurningSmoke_startSizeMin, _demoEffectBurningSmoke_startSizeMax, rate );
+		_AuraEdit[(int)AuraEdit.demoEffectBurningSmoke].emissionRate = GetRatePrm( _demoEffectBurningSmoke_emissionRateMin, _demoEffectBurningSmoke_emissionRateMax, rate );
+		_AuraEdit[(int)AuraEdit.fireMid].startSize = GetRatePrm( _fireMid_startSizeMin, _fireMid_startSizeMax, rate );
+		_AuraEdit[(int)AuraEdit.sparks].startSize = GetRatePrm( _sparks_startSizeMin, _sparks_startSizeMax, rate );
+		_AuraEdit[(int)AuraEdit.sparks].emissionRate = GetRatePrm( _sparks_emissionRateMin, _sparks_emissionRateMax, rate );
+		_AuraEdit[(int)AuraEdit.innerFire].startSize = GetRatePrm( _innerFire_startSizeMin, _innerFire_startSizeMax, rate );
+		_AuraEdit[(int)AuraEdit.innerFire].emissionRate = GetRatePrm( _innerFire_emissionRateMin, _innerFire_emissionRateMax, rate );
+		_AuraEdit[(int)AuraEdit.smoke].startSize = GetRatePrm( _smoke_startSizeMin, _smoke_startSizeMax, rate );
+		_AuraEdit[(int)AuraEdit.smoke].emissionRate = GetRatePrm( _smoke_emissionRateMin, _smoke_emissionRateMax, rate );
 	}
 
 	// 最小値～最大値をレートで補間（ボールスケール考慮）
@@ -1361,9 +1361,9 @@ public Vector3 Position {
 		case State.TOPSLICE_SERVE:
 		case State.FLAT_SERVE:
 			// GOOD takes priority over VERY_GOOD when choosing the impact effect.
-			if (CheckArrr(Attr.GOOD)) {
+			if (CheckAttr(Attr.GOOD)) {
 				PlayEffect(EffectManager.BallID.Impact_Good, position);
-			} else if (CheckArrr(Attr.VERY_GOOD)) {
+			} else if (CheckAttr(Attr.VERY_GOOD)) {
 				PlayEffect(EffectManager.BallID.Impact_VeryGood, position);
 			} else {
 				PlayEffect(EffectManager.BallID.Impact_Normal, position);
@@ -1382,9 +1382,9 @@ public Vector3 Position {
 		case State.SMASH:
 			if (IsSpecial()) {
 				PlayEffect(EffectManager.BallID.Impact_Special, position);
-			} else if (CheckArrr(Attr.GOOD)) {
+			} else if (CheckAttr(Attr.GOOD)) {
 				PlayEffect(EffectManager.BallID.Impact_Good, position);
-			} else if (CheckArrr(Attr.VERY_GOOD)) {
+			} else if (CheckAttr(Attr.VERY_GOOD)) {
 				PlayEffect(EffectManager.BallID.Impact_VeryGood, position);
 			} else {
 				PlayEffect(EffectManager.BallID.Impact_Normal, position);
@@ -1484,13 +1484,13 @@ public Vector3 Position {
 	
 	/// <summary>
 	/// Returns 0 or 1 for the half of the court by the sign of z, or -1 outside the court. The
-	/// depth is fixed at 23.77 and the width comes from courtOutWidthS. The value is cast to
+	/// depth is courtDepth and the width comes from courtOutWidthS. The value is cast to
 	/// CourtManager.Area.
 	/// </summary>
 	private int		GetNowCourt()
 	{
 		float		cw = CourtManager.courtOutWidthS;
-		float		cd = 23.77f;
+		float		cd = CourtManager.courtDepth;
 		
 		if (Mathf.Abs(position.x) > cw/2) return -1;
 		if (Mathf.Abs(position.z) > cd/2) return -1;
@@ -1698,10 +1698,10 @@ public Vector3 Position {
 		}
 		
 		if (IsCurve()) {
-			float	oldVelocity2 = movePrmLR.velocity;
+			float	oldVelocityLR = movePrmLR.velocity;
 			movePrmLR.velocity -= movePrmLR.accelerate * delta;
 
-			if (_IsHit == false && oldVelocity2 > 0.0f && movePrmLR.velocity <= 0.0f) {
+			if (_IsHit == false && oldVelocityLR > 0.0f && movePrmLR.velocity <= 0.0f) {
 				movePrmLR.accelerate = CalcDownGravity(moveTime, movePrmLR.height, movePrmLR.velocity);
 			}
 		}

@@ -19,7 +19,6 @@ public class EffectManager : MonoBehaviour
 		Win,
 
 		Max,
-		MAX = Max,
 	};
 	public GameObject[] _PrefabPlayer;
 

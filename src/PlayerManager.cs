@@ -141,8 +141,8 @@ public class PlayerManager : MonoBehaviour {
     private float _WaitTime;
 
     // EffectIcon
-    private EffectPlayManager[] _EffPlyMng = new EffectPlayManager[(int)EffectManager.PlayerID.MAX];
-    private Vector3[] _EffDefPos = new Vector3[(int)EffectManager.PlayerID.MAX];
+    private EffectPlayManager[] _EffPlyMng = new EffectPlayManager[(int)EffectManager.PlayerID.Max];
+    private Vector3[] _EffDefPos = new Vector3[(int)EffectManager.PlayerID.Max];
 
     private TouchResult _TouchResult;
     private int _TouchCombo;
@@ -285,8 +285,8 @@ public class PlayerManager : MonoBehaviour {
             foreach( var item in Input.touches ) {
                 _Touch = item;
                 _IsTouch = true;
-                pos.x = (float)_Touch.position.x / (float)Screen.width;
-                pos.y = (float)_Touch.position.y / (float)Screen.height;
+                pos.x = _Touch.position.x / (float)Screen.width;
+                pos.y = _Touch.position.y / (float)Screen.height;
                 break;
             }
 
@@ -387,7 +387,7 @@ public class PlayerManager : MonoBehaviour {
 
     // Effect
     private void InitEffect() {
-        for( int iLoop = 0; iLoop < (int)EffectManager.PlayerID.MAX; iLoop++ ) {
+        for( int iLoop = 0; iLoop < (int)EffectManager.PlayerID.Max; iLoop++ ) {
             GameObject obj = Instantiate( _EffectMng.GetPrefab( (EffectManager.PlayerID)iLoop ) ) as GameObject;
             // Icons stay unparented because UpdateIcon places them each frame. Everything else
             // rides with the player.
@@ -439,7 +439,7 @@ public class PlayerManager : MonoBehaviour {
         }
     }
     public void StopEffect() {
-        for( EffectManager.PlayerID eff = EffectManager.PlayerID.Dive; eff < EffectManager.PlayerID.MAX; eff++ ) {
+        for( EffectManager.PlayerID eff = EffectManager.PlayerID.Dive; eff < EffectManager.PlayerID.Max; eff++ ) {
             StopEffect ( eff );
         }
     }
@@ -707,7 +707,7 @@ public class PlayerManager : MonoBehaviour {
     }
 
     private void UpdateControlAIMove() {
-        CourtManager cource = (CourtManager)_MatchMng.Court.GetComponent(typeof(CourtManager));
+        CourtManager court_mng = (CourtManager)_MatchMng.Court.GetComponent(typeof(CourtManager));
         Vector3 recieve_pos = Vector3.zero;
 
         // A 0.5 dead zone on each axis keeps the player from twitching around the target.
@@ -727,7 +727,7 @@ public class PlayerManager : MonoBehaviour {
                 // other state gives no movement.
                 if( _BallMng.LastReceivePlayer == gameObject ) {
                     Vector3 waitPos = Vector3.zero;
-                    cource.GetDivisionPosition ( ref waitPos, ref defaultPosition, 1 );
+                    court_mng.GetDivisionPosition ( ref waitPos, ref defaultPosition, 1 );
                     recieve_pos = InverseTransformPoint(waitPos);
                 } else {
                     if (_BallMng.GetBoundCount () < 2) {
@@ -951,29 +951,28 @@ public class PlayerManager : MonoBehaviour {
         } else  if( IsMoveOk() == false ) {
             return;
         }
-        Vector3 lastMoveDice = moveDirection;
 
-        Vector3 moveDice = Vector3.zero;
+        Vector3 moveDir = Vector3.zero;
         // Back overrides front and right overrides left when both are set, because the later
         // assignment wins.
         if( IsControlFlag( CtrlFlg.MOVE_F ) ) {
-            moveDice.z = 1;
+            moveDir.z = 1;
         }
         if( IsControlFlag( CtrlFlg.MOVE_B ) ) {
-            moveDice.z = -1;
+            moveDir.z = -1;
         }
         if( IsControlFlag( CtrlFlg.MOVE_L ) ) {
-            moveDice.x = -1;
+            moveDir.x = -1;
         }
         if( IsControlFlag( CtrlFlg.MOVE_R ) ) {
-            moveDice.x = 1;
+            moveDir.x = 1;
         }
-        float mag = moveDice.magnitude;
+        float mag = moveDir.magnitude;
         if( mag != 0 ) {
             // Reaches full speed from rest in 0.1 s of held input.
             moveSpeed += (move_speed / 0.1f) * delta;
             moveSpeed = moveSpeed > move_speed ? move_speed : moveSpeed;
-            moveDirection = moveDice;
+            moveDirection = moveDir;
         } else {
             // 移動がない場合
             float rate = _TouchRate * 0.8f;
@@ -986,19 +985,19 @@ public class PlayerManager : MonoBehaviour {
                 // Nothing
             }
         }
-        moveDice = InverseTransformDirection(moveDirection);
-        moveDice *= moveSpeed * delta;
+        moveDir = InverseTransformDirection(moveDirection);
+        moveDir *= moveSpeed * delta;
         if( isEndServe == true ) {
             if( mag != 0 ) {
                 Vector3 rot = Vector3.zero;
-                rot.y = Mathf.Atan2( moveDice.x, moveDice.z ) * Mathf.Rad2Deg;
+                rot.y = Mathf.Atan2( moveDir.x, moveDir.z ) * Mathf.Rad2Deg;
                 _TargetRotation = rot;
             } else {
                 _TargetRotation = _DefaultRotation;
             }
         } else {
             _TargetRotation = _DefaultRotation;
-            float next_x = transform.position.x + moveDice.x;
+            float next_x = transform.position.x + moveDir.x;
             // Before serving ends, a player whose start x is negative must stay strictly within
             // -5.5..0, and one with a positive start x within 0..5.5. A step that would leave that
             // range is dropped. A start x of exactly 0 has no limit.
@@ -1015,16 +1014,16 @@ public class PlayerManager : MonoBehaviour {
                 }
             }
         }
-        Move( moveDice );
+        Move( moveDir );
         if( isEndServe == false )
         {
-            if( 0 < moveDice.z ) {
+            if( 0 < moveDir.z ) {
                 PlayAnim( AnimType.SERVE_MOVE );
-            } else  if( 0 > moveDice.z ) {
+            } else  if( 0 > moveDir.z ) {
                 PlayAnim( AnimType.SERVE_MOVE );
-            } else  if( 0 < moveDice.x ) {
+            } else  if( 0 < moveDir.x ) {
                 PlayAnim( AnimType.SERVE_MOVE );
-            } else  if( 0 > moveDice.x ) {
+            } else  if( 0 > moveDir.x ) {
                 PlayAnim( AnimType.SERVE_MOVE );
             } else  {
                 PlayAnim( AnimType.SERVE_IDLE );
@@ -1035,13 +1034,13 @@ public class PlayerManager : MonoBehaviour {
             if( IsCharge() && IsHitSmashChargeCollision() ) {
                 PlayAnim( AnimType.SMASH_CHARGE );
             } else {
-                if( 0 < moveDice.z ) {
+                if( 0 < moveDir.z ) {
                     PlayAnim( AnimType.STAND_MOVE );
-                } else  if( 0 > moveDice.z ) {
+                } else  if( 0 > moveDir.z ) {
                     PlayAnim( AnimType.STAND_MOVE );
-                } else  if( 0 < moveDice.x ) {
+                } else  if( 0 < moveDir.x ) {
                     PlayAnim( AnimType.STAND_MOVE );
-                } else  if( 0 > moveDice.x ) {
+                } else  if( 0 > moveDir.x ) {
                     PlayAnim( AnimType.STAND_MOVE );
                 } else  {
                     PlayAnim( AnimType.STAND_IDLE );
@@ -1963,11 +1962,11 @@ public class PlayerManager : MonoBehaviour {
     }
 
     public void Ready( CourtManager.Area area, CourtManager.Side side, int pos, bool is_server ) {
-        CourtManager cource = (CourtManager)_MatchMng.Court.GetComponent(typeof(CourtManager));
-        Ready ( cource.GetDefaultPos ( (int)area, (int)side, pos ),
-                cource.GetServePos ( (int)area, (int)side ),
-                cource.GetDefaultRot( (int)area ),
-                cource.GetServeTargetPos ( (int)area, (int)side ), is_server );
+        CourtManager court_mng = (CourtManager)_MatchMng.Court.GetComponent(typeof(CourtManager));
+        Ready ( court_mng.GetDefaultPos ( (int)area, (int)side, pos ),
+                court_mng.GetServePos ( (int)area, (int)side ),
+                court_mng.GetDefaultRot( (int)area ),
+                court_mng.GetServeTargetPos ( (int)area, (int)side ), is_server );
 
     }
 
@@ -1999,7 +1998,6 @@ public class PlayerManager : MonoBehaviour {
     }
 
     Vector3 InverseTransformPoint(Vector3 pos){
-        Vector3 ret;
         Matrix4x4 matrix = Matrix4x4.identity;
 
         // Uses _Position with the default court-facing rotation, not the current facing, and
@@ -2008,19 +2006,16 @@ public class PlayerManager : MonoBehaviour {
         matrix.SetTRS ( _Position, rot, new Vector3 ( 1, 1, 1 ) );
         matrix = matrix.inverse;
 
-        ret = matrix.MultiplyPoint ( pos );
-        return ret;
+        return matrix.MultiplyPoint ( pos );
     }
     Vector3 InverseTransformDirection( Vector3 dir ) {
-        Vector3 ret;
         Matrix4x4 matrix = Matrix4x4.identity;
 
         Quaternion rot = Quaternion.Euler( _DefaultRotation.x, _DefaultRotation.y, _DefaultRotation.z );
         matrix.SetTRS ( new Vector3 ( 0,0,0 ), rot, new Vector3 ( 1, 1, 1 ) );
         matrix = matrix.inverse;
 
-        ret = matrix.MultiplyVector ( dir );
-        return ret;
+        return matrix.MultiplyVector ( dir );
     }
 
     private float GetServeRate ( CtrlFlg type, bool is_best, float touch_rate ) {
@@ -2067,22 +2062,21 @@ public class PlayerManager : MonoBehaviour {
         float ctrl_angle = 0f;
         switch( flag ) {
             case CtrlFlg.TOPSPIN: case CtrlFlg.SMASH:
-                // The target depth comes from the stroke's _ReceivePrm entry (0 topspin and smash,
-                // 1 slice, 2 lob, 3 drop). It is signed to land on the side of z = 0 opposite the
-                // player.
-                pos.z = _Position.z >= 0 ? -_BallMng._ReceivePrm[ 0 ].target_z : _BallMng._ReceivePrm[ 0 ].target_z;
+                // The target depth comes from the stroke's _ReceivePrm entry (smash uses topspin's).
+                // It is signed to land on the side of z = 0 opposite the player.
+                pos.z = _Position.z >= 0 ? -_BallMng._ReceivePrm[ (int)BallManager.ReceivePrmID.TOPSPIN ].target_z : _BallMng._ReceivePrm[ (int)BallManager.ReceivePrmID.TOPSPIN ].target_z;
                 ctrl_angle = GetCtrlAngleTopSpin () * 0.5f;
                 break;
             case CtrlFlg.SLICE:
-                pos.z = _Position.z >= 0 ? -_BallMng._ReceivePrm[ 1 ].target_z : _BallMng._ReceivePrm[ 1 ].target_z;
+                pos.z = _Position.z >= 0 ? -_BallMng._ReceivePrm[ (int)BallManager.ReceivePrmID.SLICE ].target_z : _BallMng._ReceivePrm[ (int)BallManager.ReceivePrmID.SLICE ].target_z;
                 ctrl_angle = GetCtrlAngleSlice () * 0.5f;
                 break;
             case CtrlFlg.LOB:
-                pos.z = _Position.z >= 0 ? -_BallMng._ReceivePrm[ 2 ].target_z : _BallMng._ReceivePrm[ 2 ].target_z;
+                pos.z = _Position.z >= 0 ? -_BallMng._ReceivePrm[ (int)BallManager.ReceivePrmID.LOB ].target_z : _BallMng._ReceivePrm[ (int)BallManager.ReceivePrmID.LOB ].target_z;
                 ctrl_angle = GetCtrlAngleLob () * 0.5f;
                 break;
             case CtrlFlg.DROP:
-                pos.z = _Position.z >= 0 ? -_BallMng._ReceivePrm[ 3 ].target_z : _BallMng._ReceivePrm[ 3 ].target_z;
+                pos.z = _Position.z >= 0 ? -_BallMng._ReceivePrm[ (int)BallManager.ReceivePrmID.DROP ].target_z : _BallMng._ReceivePrm[ (int)BallManager.ReceivePrmID.DROP ].target_z;
                 ctrl_angle = GetCtrlAngleDrop () * 0.5f;
                 break;
         }
@@ -2241,9 +2235,9 @@ public class PlayerManager : MonoBehaviour {
         }
         // Predicts where the ball meets the ground. If that point is already inside the receive
         // radius, no dive is needed.
-        float length = _BallMng.CalcGroundHitTime();
+        float hit_time = _BallMng.CalcGroundHitTime();
         Vector3 pos = new Vector3 (0,0,0);
-        _BallMng.CalcPosition( ref pos, length );
+        _BallMng.CalcPosition( ref pos, hit_time );
         float dist = Vector3.Distance ( pos, _Position );
         float radius = _Param.receive_coll_radius * 1.25f + 0.11f;
         if( dist < radius ) {
@@ -2253,7 +2247,7 @@ public class PlayerManager : MonoBehaviour {
         // running would arrive no earlier than the ball lands. Example: dist 3 at speed 5 gives
         // 0.6 s; with 0.5 s left the player dives.
         float time = dist / GetParamMoveSpeed();
-        if( time < length ) {
+        if( time < hit_time ) {
             return CtrlFlg.NONE;
         }
 
