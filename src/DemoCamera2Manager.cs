@@ -4,7 +4,7 @@ using UnityEngine;
 /// Plays a camera keyframe sequence around an anchor: each keyframe is a target (in the anchor's
 /// frame), a distance, a rotation (added to the anchor's), a field of view and the seconds taken
 /// to reach it from the one before (the first: seconds held at it). The camera looks at the target
-/// from that distance. flag: true the change-court sequence, false the special-shot one.
+/// from that distance. isChangeCourt: true the change-court sequence, false the special-shot one.
 /// </summary>
 public class DemoCamera2Manager : MonoBehaviour
 {
@@ -16,8 +16,8 @@ public class DemoCamera2Manager : MonoBehaviour
 	private	bool	_IsEnd = false;
 	private	float	_Time;
 
-	public void Start(Vector3 pos, Vector3 rot, bool flag) {
-		_Loader.Load(flag ? "Parameter/EventCamera2_ChangeCourt" : "Parameter/EventCamera2_SpHit");
+	public void Start(Vector3 pos, Vector3 rot, bool isChangeCourt) {
+		_Loader.Load(isChangeCourt ? "Parameter/EventCamera2_ChangeCourt" : "Parameter/EventCamera2_SpHit");
 		_Seq = new EventCamera2Seq[_Loader.GetDataNum()];
 		for (int i = 0; i < _Seq.Length; i++) {
 			_Loader.Read(ref _Seq[i]);

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Plays a camera keyframe sequence (position, rotation, field of view); a keyframe's time is the
 /// seconds taken to reach it from the one before (the first: seconds held at it).
-/// flag: true the match-start sequence, false the result one. inv turns the sequence half a turn
+/// isMatchStart: true the match-start sequence, false the result one. inv turns the sequence half a turn
 /// about the court's centre, for the player on the -z half.
 /// </summary>
 public class DemoCameraManager : MonoBehaviour
@@ -15,8 +15,8 @@ public class DemoCameraManager : MonoBehaviour
 	private	bool	_IsEnd = false;
 	private	float	_Time;
 
-	public void Start(bool inv, bool flag) {
-		_Loader.Load(flag ? "Parameter/EventCameraSeq01_Start" : "Parameter/EventCameraSeq02_End");
+	public void Start(bool inv, bool isMatchStart) {
+		_Loader.Load(isMatchStart ? "Parameter/EventCameraSeq01_Start" : "Parameter/EventCameraSeq02_End");
 		_Seq = new EventCameraSeq[_Loader.GetDataNum()];
 		for (int i = 0; i < _Seq.Length; i++) {
 			_Loader.Read(ref _Seq[i]);

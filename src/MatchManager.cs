@@ -1196,8 +1196,7 @@ public class MatchManager : MonoBehaviour
 
 	public TeamManager	GetOppTeam(GameObject go) {
 		TeamManager team = GetTeam (go);
-		TeamManager opppTeam = (team == _Team01Mng) ? _Team02Mng : _Team01Mng;
-		return opppTeam;
+		return (team == _Team01Mng) ? _Team02Mng : _Team01Mng;
 	}
 	
 	// ゲームを取ったチーム

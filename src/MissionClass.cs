@@ -27,7 +27,7 @@ public class MissionTournament : MissionBehaviour
         int tmp = 0;
 
         // A character outside 0..7 means any character: all 8 bits (255).
-        if (idxChara >= 0 && idxChara < 8)
+        if (idxChara >= 0 && idxChara < (int)GameDefine.CharaID.CharaMax)
             tmp = (0x01 << idxChara);
         else
             tmp = 255;
@@ -55,7 +55,7 @@ public class MissionTournament : MissionBehaviour
             return false;
 
         // Hits outside the mask are dropped, so an unrelated class or character adds nothing.
-        int tmp = maskClear & ((0x01 << (int)idxChara) << (8 * (int)idxClass));
+        int tmp = maskClear & ((0x01 << (int)idxChara) << (8 * idxClass));
         bClear |= tmp;
 
         if (!unique)
@@ -65,10 +65,10 @@ public class MissionTournament : MissionBehaviour
         }
         else
         {
-            bool hoge = ((bClear & 0x000000ff) != 0x00);
-            hoge = hoge && ((bClear & 0x0000ff00) != 0x00);
-            hoge = hoge && ((bClear & 0x00ff0000) != 0x00);
-            isClear = hoge;
+            bool hasHitEveryClass = ((bClear & 0x000000ff) != 0x00);
+            hasHitEveryClass = hasHitEveryClass && ((bClear & 0x0000ff00) != 0x00);
+            hasHitEveryClass = hasHitEveryClass && ((bClear & 0x00ff0000) != 0x00);
+            isClear = hasHitEveryClass;
         }
 
         // isNew is set only when the mission becomes cleared; later calls return early and never

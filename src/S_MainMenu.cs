@@ -197,22 +197,21 @@ public class S_MainMenu : MonoBehaviour
     /// </summary>
     public void CheckRelease()
     {
-        // Eight characters, one bit each in byCharaRelease; the mask 0x1f keeps the shift within
-        // 0..31.
-        for(int i = 0; i < 8; ++i) 
+        // Eight characters, one bit each in byCharaRelease.
+        for(int i = 0; i < (int)GameDefine.CharaID.CharaMax; ++i) 
         {
             if (SaveLoad.savedata.numPoint >= Chara_Release.Point[i]
-                && (SaveLoad.savedata.byCharaRelease & (0x01 << (0x1f &i))) == 0)
+                && (SaveLoad.savedata.byCharaRelease & (0x01 << i)) == 0)
             {
                 // Several unlocks in one pass raise the same dialog flag, so the dialog shows
                 // once.
                 MonoBehaviourSingleton<DialogManager>.I.SetFlag(Dialog_ID.SPECIAL_RELEASE);
 
                 //リリース
-                SaveLoad.savedata.byCharaRelease |= (0x01 << (0x1f & i));
+                SaveLoad.savedata.byCharaRelease |= (0x01 << i);
 
                 //NEW
-                SaveLoad.savedata.byCharaNew |= (0x01 << (0x1f & i));
+                SaveLoad.savedata.byCharaNew |= (0x01 << i);
 
                 //CONTENTS
                 SaveLoad.SetContentsRelease(DT_Contents.CharaToContens[i], 1);
@@ -223,22 +222,22 @@ public class S_MainMenu : MonoBehaviour
         for (int i = 0; i < 4; ++i)
         {
             if (SaveLoad.savedata.numPoint >= DT_Costume.Point[i]
-                && (SaveLoad.savedata.byCostumeRelease & (0x01 << (0x1f & i))) == 0)
+                && (SaveLoad.savedata.byCostumeRelease & (0x01 << i)) == 0)
             {
                 MonoBehaviourSingleton<DialogManager>.I.SetFlag(Dialog_ID.SPECIAL_RELEASE);
 
                 //リリース
-                SaveLoad.savedata.byCostumeRelease |= (0x01 << (0x1f & i));
+                SaveLoad.savedata.byCostumeRelease |= (0x01 << i);
 
                 //NEW
-                SaveLoad.savedata.byCostumeNew |= (0x01 << (0x1f & i));
+                SaveLoad.savedata.byCostumeNew |= (0x01 << i);
 
                 //CONTENTS
                 SaveLoad.SetContentsRelease(DT_Contents.CostumeToContents[i], 1);
             }
         }
 
-        for (int i = 0; i < 10; ++i)
+        for (int i = 0; i < (int)GameDefine.CourtID.CourtMax; ++i)
         {
             // A court point of -1 means it never unlocks by points; UpdateCourt can still open it
             // by month.
@@ -246,15 +245,15 @@ public class S_MainMenu : MonoBehaviour
                 continue;
 
             if (SaveLoad.savedata.numPoint >= DT_Court.Point[i]
-                && (SaveLoad.savedata.byCourtRelease & (0x01 << (0x1f & i))) == 0)
+                && (SaveLoad.savedata.byCourtRelease & (0x01 << i)) == 0)
             {
                 MonoBehaviourSingleton<DialogManager>.I.SetFlag(Dialog_ID.SPECIAL_RELEASE);
 
                 //リリース
-                SaveLoad.savedata.byCourtRelease |= (0x01 << (0x1f & i));
+                SaveLoad.savedata.byCourtRelease |= (0x01 << i);
 
                 //NEW
-                SaveLoad.savedata.byCourtNew |= (0x01 << (0x1f & i));
+                SaveLoad.savedata.byCourtNew |= (0x01 << i);
 
                 //CONTENTS
                 SaveLoad.SetContentsRelease(DT_Contents.CourtToContens[i], 1);

@@ -68,14 +68,14 @@ public class TaskRoot : MonoBehaviour
     public void SetEquip()
     {
         Task[] task = this.GetComponentsInChildren<Task>();
-        int idxFlag = 0;   
+        int equipFlag = 0;   
         // Child order sets the bit: the i-th toggle child maps to bit i of bEquipFlag.
         for (int i = 0; i < task.Length; ++i)
         {
             if (task[i].GetComponent<UIToggle>().value)
-                idxFlag |= (0x01 << (0x1f & i));
+                equipFlag |= (0x01 << i);
         }
-        MonoBehaviourSingleton<MissionManager>.I.bEquipFlag = idxFlag;
+        MonoBehaviourSingleton<MissionManager>.I.bEquipFlag = equipFlag;
     }
 
 }

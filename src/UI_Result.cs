@@ -127,10 +127,9 @@ public class UI_Result : MonoBehaviour {
 		break;
 		case PLYENV.Mode.Tournament:	// トーナメント
 			// WIN時=NEXT表示  LOSE時=それ以外
-			bool idxWin = bWin;
-			goRetry.SetActive(!idxWin);
-			goMenu.SetActive(!idxWin);
-			goNext.SetActive(idxWin);
+			goRetry.SetActive(!bWin);
+			goMenu.SetActive(!bWin);
+			goNext.SetActive(bWin);
 		break;
 		case PLYENV.Mode.Rally:
 		break;
