@@ -15,7 +15,7 @@ public class CreateElements : MonoBehaviour
 	{
 		goElements = new GameObject[numElm];
 		for( int i = 0; i < numElm; i++ ){
-			GameObject go = (GameObject)Instantiate( prfElement ) as GameObject;
+			GameObject go = (GameObject)Instantiate( prfElement );
 			go.name = prfElement.name + i.ToString( "D2" );
 			go.transform.parent = transform;
 			go.transform.localScale = Vector3.one;

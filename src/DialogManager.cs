@@ -63,7 +63,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
         // of the backdrop.
         if (bBlack == false)
         {
-			GameObject goBlack = (GameObject)GameObject.Instantiate( prfBlack ) as GameObject;
+			GameObject goBlack = (GameObject)GameObject.Instantiate( prfBlack );
             goBlack.name = "black";
             goBlack.transform.parent = rootDialog;
 			goBlack.transform.localScale = Vector3.one;
@@ -95,7 +95,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 		{
 		case Dialog_ID.CHARA_RELEASE:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[0] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[0] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -105,7 +105,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.HELP:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[1] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[1] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -114,7 +114,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.HELP_PLAY:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[3] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[3] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -123,7 +123,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.MYDATA:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[2] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[2] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -137,7 +137,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 				// instead.
 				SaveLoad.savedata.bDialog ^= maskMission;
 
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[0] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[0] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -155,7 +155,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			{
 				SaveLoad.savedata.bDialog ^= maskEffect;
 
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[0] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[0] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -170,7 +170,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			{
 				SaveLoad.savedata.bDialog ^= maskSpecial;
 
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[0] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[0] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -183,7 +183,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.CHECK_RESTORE:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[5] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[5] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -193,7 +193,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.SUCCESS_BUY:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -203,7 +203,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.FALED_BUY:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -213,7 +213,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.SUCCESS_RESTORE:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -223,7 +223,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.ALLREADY_PURCHASE:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -234,7 +234,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 
 		case Dialog_ID.SP_FAILED_INIT:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -244,7 +244,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.SP_CHECK_BUY:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[6] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[6] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -256,7 +256,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.SP_NOTENOUGH:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -266,7 +266,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.SP_FAILED_BUY:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -276,7 +276,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.SP_SUCCESS_BUY:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[7] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[7] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -286,7 +286,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 			break;
 		case Dialog_ID.SP_FAILED_RESTORE:
 			{
-				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] ) as GameObject;
+				GameObject goDialog = (GameObject)GameObject.Instantiate( prfDialog[4] );
 				goDialog.name = "Dialog";
 				goDialog.transform.parent = goPanel.transform;
 				goDialog.transform.localScale = Vector3.one;
@@ -309,7 +309,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 
 		if( t == null )
 		{
-			GameObject go = (GameObject)GameObject.Instantiate( prfDialogRoot ) as GameObject;
+			GameObject go = (GameObject)GameObject.Instantiate( prfDialogRoot );
 			go.name = "DialogRoot";
 			go.transform.parent = goUIRoot.transform;
 			go.transform.localScale = Vector3.one;

@@ -94,7 +94,7 @@ public class MatchManager : MonoBehaviour
 	private	float				_VSGauge = 50.0f;
 
 	private	PlayerParamLoader	_PlayerParamLoader = new PlayerParamLoader();
-	private	PlayerParam[]		_PlayerPrmTbl = new PlayerParam[8];
+	private	PlayerParam[]		_PlayerPrmTbl = new PlayerParam[(int)GameDefine.CharaID.CharaMax];
 	private	OtherParamLoader	_OtherParamLoader = new OtherParamLoader();
 	private	ResultParam			_ResultPrm;
 
@@ -299,9 +299,9 @@ public class MatchManager : MonoBehaviour
 		// A global mode, if set, overrides the value set in the inspector.
 		_MatchMode		= (PLYENV.noMode != PLYENV.Mode.NONE) ? PLYENV.noMode : _MatchMode;
 		_PlayerParamLoader.Load( "Parameter/PlayerParam" );
-		// Exactly 8 player entries are read one after another. GetPlayerParam indexes into this
-		// table.
-		for (int i = 0; i < 8; i++) {
+		// Exactly CharaMax player entries are read one after another. GetPlayerParam indexes into
+		// this table.
+		for (int i = 0; i < (int)GameDefine.CharaID.CharaMax; i++) {
 			_PlayerParamLoader.Read( ref _PlayerPrmTbl[i] );
 		}
 		_OtherParamLoader.Load( "Parameter/OtherParam" );

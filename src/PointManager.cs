@@ -100,7 +100,6 @@ public class PointManager : MonoBehaviourSingleton<PointManager>
 	{
 		// ratePoint is indexed by enum order, so its entries must stay in the same order as
 		// POINT_TYPE.
-		int pt = value * ratePoint[(int)idxType];
-		return pt;
+		return value * ratePoint[(int)idxType];
 	}
 }

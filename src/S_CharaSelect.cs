@@ -37,11 +37,10 @@ public class S_CharaSelect : MonoBehaviour
 	//選択キャラ番号を返す
 	public int GetSelectChara()
 	{
-		int	retNo;
 		bool bPlayer = (state == STATE.SELECT_1P);
 		// The CPU strip always holds all 8 characters in ID order, so its slot number is the
 		// character ID itself.
-		int sel_num = bPlayer ? numChara : 8;
+		int sel_num = bPlayer ? numChara : (int)GameDefine.CharaID.CharaMax;
 		float	panelx = bPlayer ? springPanel.target.x : springPanel_CPU.target.x;
 		if( panelx > 0.0f ){
 			panelx += ICON_INTERVAL/2.0f;
@@ -57,9 +56,7 @@ public class S_CharaSelect : MonoBehaviour
 		if( no < 0 ){
 			no = sel_num + no;
 		}
-		retNo = bPlayer ? noChara[ no ] : no;
-
-		return retNo;
+		return bPlayer ? noChara[ no ] : no;
 	}
 
 	//モデル変更
@@ -98,14 +95,14 @@ public class S_CharaSelect : MonoBehaviour
 			SaveLoad.Load();
 		}
 		//キャラ番号を読み出す
-		int	tmp = (int)SaveLoad.savedata.byCharaRelease;
-		noChara = new int[8];
-		for( int i=0; i<8; i++ ){
+		int	tmp = SaveLoad.savedata.byCharaRelease;
+		noChara = new int[(int)GameDefine.CharaID.CharaMax];
+		for( int i=0; i<(int)GameDefine.CharaID.CharaMax; i++ ){
 			noChara[ i ] = 0;
 			noChara[ i ] = -1;	//未選択
 		}
 		int	num = 0;
-		for( int i=0; i<8; i++ ){
+		for( int i=0; i<(int)GameDefine.CharaID.CharaMax; i++ ){
 			if( (tmp & 1) != 0 ){
 				noChara[ num ] = i;
 				num++;
@@ -125,7 +122,7 @@ public class S_CharaSelect : MonoBehaviour
 		objCharaIcon.intervalX = ICON_INTERVAL;
 		objCharaIcon.Create();
 		GameObject[] goIcon = objCharaIcon.GetElements();
-		for( int i=0; i<8; i++ ){
+		for( int i=0; i<(int)GameDefine.CharaID.CharaMax; i++ ){
 			// Stops at the first -1, because unlocked IDs are packed at the front of noChara.
 			if( noChara[i] == -1 ) break;
 			goIcon[ i ].GetComponent<CharactorIcon>().noChara = noChara[ i ];
@@ -137,28 +134,28 @@ public class S_CharaSelect : MonoBehaviour
 
 		//こちら側の順番はCharacterのIDと同じ
 		if( PLYENV.noMode != PLYENV.Mode.Tournament ){
-			objCharaIcon_CPU.numElm = 8;
+			objCharaIcon_CPU.numElm = (int)GameDefine.CharaID.CharaMax;
 			objCharaIcon_CPU.intervalX = ICON_INTERVAL;
 			objCharaIcon_CPU.Create();
 			GameObject[] goIcon_CPU = objCharaIcon_CPU.GetElements();
-			for( int i=0; i<8; i++ ){
+			for( int i=0; i<(int)GameDefine.CharaID.CharaMax; i++ ){
 				goIcon_CPU[ i ].GetComponent<CharactorIcon>().noChara = i;
 			}
 		}
 
 		//コスチューム番号を読み出す
-		tmp = (int)SaveLoad.savedata.byCostumeRelease;
+		tmp = SaveLoad.savedata.byCostumeRelease;
 		// Costume 0 is always available: the mask is shifted up one and bit 0 is forced on, so
 		// saved bit k unlocks costume k+1. Only five costumes are read.
 		tmp <<= 1;
 		tmp |= 1;
-		noCostume = new int[5];
-		for( int i=0; i<5; i++ ){
+		noCostume = new int[(int)GameDefine.CostumeID.CostumeMax];
+		for( int i=0; i<(int)GameDefine.CostumeID.CostumeMax; i++ ){
 			noCostume[ i ] = 0;
 			noCostume[ i ] = -1;	//未選択
 		}
 		num = 0;
-		for( int i=0; i<5; i++ ){
+		for( int i=0; i<(int)GameDefine.CostumeID.CostumeMax; i++ ){
 			if( (tmp & 1) != 0 ){
 				noCostume[ num ] = i;
 				num++;
@@ -244,7 +241,7 @@ public class S_CharaSelect : MonoBehaviour
 			PLYENV.noChara_1p = noSelChara;
 			// In Tournament there is no CPU selection step: the opponent, its costume and the
 			// court are chosen at random.
-			PLYENV.noCostume_1p = (int)SelCostume;
+			PLYENV.noCostume_1p = SelCostume;
 
 			PLYENV.noChara_2p = GameDefine.GetRandomCharaID( PLYENV.noChara_1p );
 			PLYENV.noCostume_2p = GameDefine.GetRandomUnlockCostumeID();
@@ -268,7 +265,7 @@ public class S_CharaSelect : MonoBehaviour
 			// SelCostume already does this mapping.
 			PLYENV.noCostume_1p = noCostume[ sel1PCos ];
 			PLYENV.noChara_2p = noSelChara;
-			PLYENV.noCostume_2p = (int)SelCostume;
+			PLYENV.noCostume_2p = SelCostume;
 			state = STATE.NEXT;
 		}
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class S_Congratulation : MonoBehaviour
 {
-	public GameObject[]	goChara = new GameObject[8];
+	public GameObject[]	goChara = new GameObject[(int)GameDefine.CharaID.CharaMax];
 
 	void Awake()
 	{

@@ -48,14 +48,14 @@ public class S_CourtSelect : MonoBehaviour
 	public void Awake()
 	{
 		int release=SaveLoad.savedata.byCourtRelease;
-		noCourt=new int[10];
-		for(int i=0; i<10; i++)
+		noCourt=new int[(int)GameDefine.CourtID.CourtMax];
+		for(int i=0; i<(int)GameDefine.CourtID.CourtMax; i++)
 		{
 			noCourt[i]=0;
 			noCourt[i]=-1;
 		}
 		int cnt=0;
-		for(int i=0; i<10; i++)
+		for(int i=0; i<(int)GameDefine.CourtID.CourtMax; i++)
 		{
 			if((release & 0x0001)!=0)
 			{	//存在してる時
@@ -80,7 +80,7 @@ public class S_CourtSelect : MonoBehaviour
 		GameObject[] go=objCourtIcon.GetElements();
 
 		//作成後、IDのセットを行う
-		for(int i=0; i<10 && noCourt[i]!=-1; i++)
+		for(int i=0; i<(int)GameDefine.CourtID.CourtMax && noCourt[i]!=-1; i++)
 		{
 			go[i].GetComponent<CourtIcon>().noCourt=noCourt[i];
 		}

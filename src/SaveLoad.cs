@@ -254,9 +254,9 @@ public static class SaveLoad
 
         savedata.totalLose = new int[3];
 
-        savedata.totalUseChara = new int[8];
+        savedata.totalUseChara = new int[(int)GameDefine.CharaID.CharaMax];
 
-        savedata.totalUseCourt = new int[10];
+        savedata.totalUseCourt = new int[(int)GameDefine.CourtID.CourtMax];
 
         savedata.byContentsRelease = 0;
         savedata.byContentsBuy = 0;
@@ -295,18 +295,14 @@ public static class SaveLoad
 
         // The struct bytes are Base64 encoded because PlayerPrefs holds only strings, ints and
         // floats.
-        string data1 = System.Convert.ToBase64String(savedata.ToBytes());
-        PlayerPrefs.SetString("SaveData", data1);
+        PlayerPrefs.SetString("SaveData", System.Convert.ToBase64String(savedata.ToBytes()));
 
-        string data2 = System.Convert.ToBase64String(config.ToBytes());
-        PlayerPrefs.SetString("Config", data2);
+        PlayerPrefs.SetString("Config", System.Convert.ToBase64String(config.ToBytes()));
 
-        string data3 = System.Convert.ToBase64String(settings.ToBytes());
-        PlayerPrefs.SetString("Settings", data3);
+        PlayerPrefs.SetString("Settings", System.Convert.ToBase64String(settings.ToBytes()));
 
         // LitJson serializes the public isNewSousa field.
-        string data4 = JsonMapper.ToJson(flags);
-        PlayerPrefs.SetString("Flags", data4);
+        PlayerPrefs.SetString("Flags", JsonMapper.ToJson(flags));
 
 
     }

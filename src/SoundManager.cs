@@ -249,7 +249,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 
 		m_SEStopping[m_SEStopSt].Stop();
 		// Character voices are stored 9 per character; e.g. character 2 with index 3 uses clip 21.
-		m_SEStopping[m_SEStopSt].clip = m_ClipCharVOICE[CharaID*9 + intIdx];
+		m_SEStopping[m_SEStopSt].clip = m_ClipCharVOICE[CharaID*(int)SNDID.CHR_VOICE.MAX + intIdx];
 		m_SEStopping[m_SEStopSt].loop = false;
 		m_SEStopping[m_SEStopSt].volume=m_VolumeSE*volume;
 

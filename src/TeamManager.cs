@@ -18,9 +18,9 @@ public class TeamManager : MonoBehaviour
 
 	public int _Point;							// ポイント
 	/// <summary>
-	/// One game count per set, so NowSet must stay below 5.
+	/// One game count per set, so NowSet must stay below maxSet.
 	/// </summary>
-	public int[] _Game = new int [5];			// ゲーム
+	public int[] _Game = new int [maxSet];			// ゲーム
 	public int _Set;							// セット
 	private bool _Advantage;					// アドバンテージ
 	public int _TBPoint;						// タイブレイク時のポイント

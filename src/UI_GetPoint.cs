@@ -29,7 +29,7 @@ public class UI_GetPoint : MonoBehaviour {
 			labelPoint1.text = scr1.ToString();
 		} else {
 			// ラリー時以外
-			int idxPoint = 2 + 2*idxClass + (isWin ? 0 : 1);
+			int idxPoint = (int)PointManager.POINT_TYPE.SHOKYU_WIN + 2*idxClass + (isWin ? 0 : 1);
 			scr1 = MonoBehaviourSingleton<PointManager>.I.CalcPoint((PointManager.POINT_TYPE)idxPoint, 1);	// 試合結果
 			
 			// 表示文字

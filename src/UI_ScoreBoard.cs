@@ -44,20 +44,20 @@ public class UI_ScoreBoard : MonoBehaviour {
 			int tmGame02 = team02.GetGame(i);
 			if( isMutch == false && i == NowSet ){
 				if( mgrMatch.IsTieBreak() == false ){
-					if( team01.Point == 4 ){
+					if( team01.Point == mgrMatch.PointMax ){
 						tmGame01 ++;
 						StockGame = 1;
 					}
-					if( team02.Point == 4 ){
+					if( team02.Point == mgrMatch.PointMax ){
 						tmGame02 ++;
 						StockGame = 2;
 					}
 				}else{
-					if( team01.TBPoint == 7 ){
+					if( team01.TBPoint == mgrMatch.TBPointMax ){
 						tmGame01 ++;
 						StockGame = 3;
 					}
-					if( team02.TBPoint == 7 ){
+					if( team02.TBPoint == mgrMatch.TBPointMax ){
 						tmGame02 ++;
 						StockGame = 4;
 					}
